@@ -1,0 +1,14 @@
+using Xamarin.Forms;
+
+namespace mInventory
+{
+    /// <summary>
+    /// Holds no state or behaviour yet.
+    /// </summary>
+    public class AddItemsOperations
+    {
+        public AddItemsOperations()
+        {
+        }
+    }
+}

@@ -1,0 +1,53 @@
+using System;
+using Xamarin.Forms;
+using Xamarin.Forms.Xaml;
+
+namespace mInventory
+{
+	[XamlCompilation(XamlCompilationOptions.Compile)]
+	public partial class ContactPage : BasePage
+    {
+		public ContactPage()
+		{
+			InitializeComponent();
+			// Runs with the default empty reason, which matches no case, so the header keeps an
+			// empty title and no icon is set until Init is called again with a reason.
+			Init();
+		}
+		public void Init(string reason = "", Action e = null)
+		{
+			string title = "";  //title at the top of the page
+
+			ContactPageVM binded = this.BindingContext as ContactPageVM;
+
+			switch (reason)
+			{
+				// Only an explicit null shows the form icon.
+				case null:
+					title = "";
+					_pageHeader.SetIconForm();
+					break;
+				case "bug":
+					title = MyApp.GetPhraze("TitleBugReport");
+					_pageHeader.SetIconBug();
+					break;
+				case "idea":
+					title = MyApp.GetPhraze("TitleNewFeature");
+					_pageHeader.SetIconNewFeature();
+					break;
+			}
+
+			_pageHeader.SetTitleH1(title);
+			_pageHeader.SetTitleH3(MyApp.GetPhraze("ContactPageTitleH3"));
+
+			// The lambda captures the view model found at this call, so a later BindingContext
+			// change does not reach submit.
+			_pageFooter.SetSubmit(()=> binded.OnSubmit());
+			_pageFooter.SetBackButton(async ()=> await NavHelper.PopAsync());
+
+			//set view model
+
+			binded.Init(reason, e);
+		}
+	}
+}

@@ -1,0 +1,6 @@
+using SQLite;
+
+
+namespace mInventory.Models
+{
+}
