@@ -17,7 +17,7 @@ namespace mInventory
             // must already be assigned by then; otherwise binded is null and every footer handler
             // below throws.
             binded = this.BindingContext as AccountsPageVM;
-            _pageFooter.SetBackButton(() => MyApp.NavigateMainPage(typeof(FirstPageAfterLogin).Name));
+            _pageFooter.SetBackButton(() => MyApp.NavigateMainPage("FirstPageAfterLogin"));
             _pageFooter.SetAdd(() => binded.AddItemsTapped());
             _pageFooter.SetEditModeSwitch(() => binded.EditModeSwitchClicked());
             _pageFooter.SetRefresh(() => binded.LoadItems(true));
@@ -26,7 +26,7 @@ namespace mInventory
             binded.AccountOperationSuccess += OnServerOperationSuccess;
             binded.SetParent(this);
             // Items load once on construction; the refresh button reloads them with true.
-            binded.LoadItems();
+            binded.LoadItems(false);
         }
         protected override void OnAppearing()
         {

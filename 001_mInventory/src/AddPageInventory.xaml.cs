@@ -8,7 +8,6 @@ using mInventory.Includes;
 
 namespace mInventory
 {
-    [XamlFilePath("Views/AddPageInventory.xaml")]
     public partial class AddPageInventory : BasePage
     {
         public AddPageInventory()

@@ -56,7 +56,7 @@ namespace mInventory
 
             // Runs after the footer handlers are wired, so the first load happens with the buttons
             // in place.
-            binded.LoadItems();
+            binded.LoadItems(false);
 
             _pageFooter.SetRefresh(() =>
             {

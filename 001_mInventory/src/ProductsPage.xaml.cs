@@ -48,7 +48,7 @@ namespace mInventory
             });
             // The parent is set before the first load so loading runs with the page attached.
             binded.SetParent(this);
-            binded.LoadItems();
+            binded.LoadItems(false);
         }
         
 

@@ -3,8 +3,6 @@ using Xamarin.Forms.Xaml;
 
 using mInventory.Includes;
 
-using static mInventory.Models.App;
-using static mInventory.MyApp;
 
 namespace mInventory
 {
@@ -25,7 +23,7 @@ namespace mInventory
 
             //======[ Page Header ]==========
             _pageHeader.SetIconCloud();
-            _pageHeader.SetTitleH1(GetPhraze("PageRegHeTitle1"));
+            _pageHeader.SetTitleH1(MyApp.GetPhraze("PageRegHeTitle1"));
 
             //======[ Page Footer ]==========
             _pageFooter.SetBackButton(() => { NavHelper.PopAsync(); });

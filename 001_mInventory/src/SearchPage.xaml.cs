@@ -29,8 +29,8 @@ namespace mInventory
                         DetailColor = (Color)Application.Current.Resources["GrayGrade3"],
                     };
 
-                    textCell.SetBinding(TextCell.TextProperty, new Binding(nameof(ResultItemViewModel.Name)));
-                    textCell.SetBinding(TextCell.DetailProperty, new Binding(nameof(ResultItemViewModel.Details)));
+                    textCell.SetBinding(TextCell.TextProperty, new Binding(nameof(SearchObject.Name)));
+                    textCell.SetBinding(TextCell.DetailProperty, new Binding(nameof(SearchObject.Details)));
 
                     return textCell;
                 }),
@@ -40,8 +40,8 @@ namespace mInventory
             // ItemsList and ItemClickedCommand are resolved against whatever BindingContext the
             // page has, so the list only fills and responds to taps once that context is a
             // SearchViewModel.
-            searchResultList.SetBinding(ItemsView<Cell>.ItemsSourceProperty, new Binding(nameof(SearchViewModel.ItemsList)));
-            searchResultList.SetBinding(BListView.ItemClickCommandProperty, new Binding(nameof(SearchViewModel.ItemClickedCommand)));
+            searchResultList.SetBinding(ItemsView<Cell>.ItemsSourceProperty, new Binding(nameof(SearchPageVM.ItemsList)));
+            searchResultList.SetBinding(BListView.ItemClickCommandProperty, new Binding(nameof(SearchPageVM.ItemClickedCommand)));
 
             // The list is appended after the header grid, so results always sit below the search
             // box.

@@ -13,6 +13,10 @@ namespace mInventory
     /// </summary>
     public partial class SettingsPage : BasePage
     {
+        private TintedCachedImage notOn;
+        private TintedCachedImage notOff;
+        private PageFooter _pageFooter;
+
         /// <summary>
         /// Builds the page tree in code; notOn/notOff/_pageFooter are registered by name so name
         /// lookups resolve.

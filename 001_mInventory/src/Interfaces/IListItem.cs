@@ -1,0 +1,11 @@
+using System;
+
+namespace mInventory.Interfaces
+{
+    /// <summary> An item of a mixed list, sorted by name or date </summary>
+    public interface IListItem
+    {
+        string Name { get; }
+        DateTime CreationDate { get; }
+    }
+}
