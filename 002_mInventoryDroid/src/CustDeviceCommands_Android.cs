@@ -1,5 +1,6 @@
 using Android.Content;
 
+[assembly: Xamarin.Forms.Dependency(typeof(mInventory.Droid.CustDeviceCommands_Android))]
 namespace mInventory.Droid
 {
     public class CustDeviceCommands_Android : ICustDeviceCommands

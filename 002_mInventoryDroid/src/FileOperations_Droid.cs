@@ -5,6 +5,7 @@ using Android.Content;
 using Android.Graphics;
 using Android.OS;
 
+[assembly: Xamarin.Forms.Dependency(typeof(mInventory.Droid.FileOperations_Droid))]
 namespace mInventory.Droid
 {
     public class FileOperations_Droid : IFileHelper

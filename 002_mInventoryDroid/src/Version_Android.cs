@@ -2,6 +2,7 @@ using Android.App;
 using Android.Content;
 using Android.Content.PM;
 
+[assembly: Xamarin.Forms.Dependency(typeof(mInventory.Droid.Version_Android))]
 namespace mInventory.Droid
 {
     public class Version_Android: IAppVersion

@@ -1,0 +1,127 @@
+using System;
+using System.IO;
+using System.Linq;
+using System.Net;
+using System.Net.Http;
+using System.Net.Sockets;
+using System.Text.RegularExpressions;
+using System.Threading.Tasks;
+using Android.Host;
+using InventoryServer;
+using mInventory;
+using Xamarin.Forms;
+using Xunit;
+
+[assembly: CollectionBehavior(DisableTestParallelization = true)]
+
+namespace mInventory.Tests
+{
+    /// <summary>
+    /// One run of the app as the launcher starts it: the server stand-in in this process, the app's
+    /// server URLs pointed at it, a data folder of its own, and SplashActivity on the Android host
+    /// stand-in.
+    /// </summary>
+    public sealed class AppRun : IDisposable
+    {
+        static readonly Lazy<Server> server = new Lazy<Server>(() =>
+        {
+            var l = new TcpListener(IPAddress.Loopback, 0);
+            l.Start();
+            int port = ((IPEndPoint)l.LocalEndpoint).Port;
+            l.Stop();
+            return Server.Start(port);
+        });
+        public static Server Backend => server.Value;
+
+        public string DataFolder { get; }
+        public App App => App.Instance;
+
+        public AppRun(string dataFolder = null)
+        {
+            DataFolder = dataFolder ?? Directory.CreateTempSubdirectory("minv-").FullName;
+            Keys.ServiceUrlInternet = Backend.BaseUrl + "getdata.php";
+            Keys.ServiceUrlInternetDebug = Backend.BaseUrl + "test.php";
+            AndroidHost.DataFolder = DataFolder;
+            AndroidHost.Start(typeof(Droid.SplashActivity));
+            WaitFor(() => Application.Current is App app && app.MainPage != null).Wait();
+            Idle().Wait();
+        }
+
+        /// <summary> Stops this run and starts the app again on the same data </summary>
+        public AppRun Restart()
+        {
+            AndroidHost.Stop();
+            return new AppRun(DataFolder);
+        }
+
+        public void Dispose() => AndroidHost.Stop();
+
+        public Task Idle() => AndroidHost.IdleAsync();
+
+        public Task Ui(Action a) => AndroidHost.Run(a);
+        public Task<T> Ui<T>(Func<T> f) => AndroidHost.Run(f);
+
+        /// <summary> Runs the action on the main thread, then waits until the app is idle again </summary>
+        public async Task Do(Action a)
+        {
+            await AndroidHost.Run(a);
+            await Idle();
+        }
+
+        /// <summary> The answers (button or text) for the next dialogs, in order </summary>
+        public void Answer(params string[] answers)
+        {
+            foreach (var a in answers) AndroidHost.Answers.Enqueue(a);
+        }
+
+        /// <summary> The page the user sees: the top modal, else the current page of the navigation </summary>
+        public Page Top
+        {
+            get
+            {
+                Page main = App.MainPage;
+                if (main.Navigation.ModalStack.Count > 0) return main.Navigation.ModalStack.Last();
+                if (main is MasterDetailPage md) main = md.Detail;
+                return main is NavigationPage nav ? nav.CurrentPage : main;
+            }
+        }
+
+        public T Page<T>() where T : Page => Assert.IsType<T>(Top);
+
+        public int OutputMark() { lock (AndroidHost.Output) return AndroidHost.Output.Count; }
+
+        /// <summary> What the host printed since the mark (alerts, links, notifications) </summary>
+        public string OutputSince(int mark)
+        {
+            lock (AndroidHost.Output) return string.Join("\n", AndroidHost.Output.Skip(mark));
+        }
+
+        public static async Task WaitFor(Func<bool> condition, int seconds = 30)
+        {
+            for (int i = 0; i < seconds * 20; i++)
+            {
+                if (condition()) return;
+                await Task.Delay(50);
+            }
+            throw new TimeoutException("Condition not met");
+        }
+
+        /// <summary> A new user, registered and activated on the server, with a unique email </summary>
+        public static (string Name, string Email, string Password) NewUser(string name = "Tester")
+        {
+            string email = $"{name.ToLower()}{Guid.NewGuid().ToString("N").Substring(0, 8)}@example.com";
+            Backend.Handle($"{{\"Action\":\"Register\",\"Name\":\"{name}\",\"Email\":\"{email}\",\"Password\":\"secret1\"}}");
+            Activate(email);
+            return (name, email, "secret1");
+        }
+
+        public static void Activate(string email)
+        {
+            string mail;
+            lock (Backend.Mails) mail = Backend.Mails.Last(m => m.StartsWith("To: " + email) && m.Contains("/verify?"));
+            string link = Regex.Match(mail, @"http\S+/verify\?\S+").Value;
+            using (var http = new HttpClient())
+                http.GetAsync(link).Result.EnsureSuccessStatusCode();
+        }
+    }
+}
