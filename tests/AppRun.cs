@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Net;
@@ -87,6 +88,36 @@ namespace mInventory.Tests
         }
 
         public T Page<T>() where T : Page => Assert.IsType<T>(Top);
+
+        public static IEnumerable<Element> Descendants(Element e)
+        {
+            yield return e;
+            foreach (var c in ((IElementController)e).LogicalChildren)
+                foreach (var d in Descendants(c))
+                    yield return d;
+        }
+
+        /// <summary> Taps the button, or the tappable view (footer icon), that shows the caption </summary>
+        public Task Tap(string caption, Page on = null) => Do(() =>
+        {
+            var views = Descendants(on ?? Top).OfType<View>().ToList();
+            var button = views.OfType<Button>().FirstOrDefault(b => b.Text == caption);
+            if (button != null)
+            {
+                ((IButtonController)button).SendClicked();
+                return;
+            }
+            var view = views.Last(v => v.GestureRecognizers.OfType<TapGestureRecognizer>().Any()
+                                       && Descendants(v).OfType<Label>().Any(l => l.Text == caption));
+            foreach (var g in view.GestureRecognizers.OfType<TapGestureRecognizer>())
+                g.SendTapped(view);
+        });
+
+        /// <summary> Types the text into the entry that shows the placeholder </summary>
+        public Task Fill(string placeholder, string text) =>
+            Do(() => Descendants(Top).OfType<Entry>().First(e => e.Placeholder == placeholder).Text = text);
+
+        public string Phraze(string key) => App.GetPhraze(key);
 
         public int OutputMark() { lock (AndroidHost.Output) return AndroidHost.Output.Count; }
 

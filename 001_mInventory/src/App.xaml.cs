@@ -439,6 +439,8 @@ namespace mInventory
             Inventories = null;
             Accounts = null;
             Locations = null;
+            Transactions = null;
+            SelectedAccount = null;
             await SavePropertiesAsync();
             NavigateMainPage("LoginRegPage");
         }
