@@ -10,6 +10,8 @@ using System.Threading.Tasks;
 using Android.Host;
 using InventoryServer;
 using mInventory;
+using Newtonsoft.Json;
+using Newtonsoft.Json.Linq;
 using Xamarin.Forms;
 using Xunit;
 
@@ -135,6 +137,39 @@ namespace mInventory.Tests
                 await Task.Delay(50);
             }
             throw new TimeoutException("Condition not met");
+        }
+
+        /// <summary> Signs in from the welcome page as a user would </summary>
+        public async Task SignIn(string email, string password)
+        {
+            await Tap(Phraze("Login"));
+            Page<LoginPage>();
+            await Fill(Phraze("FL_Email"), email);
+            await Fill(Phraze("FL_Password"), password);
+            await Tap(Phraze("Login"));
+        }
+
+        /// <summary> Taps the account on the accounts page, which opens its home and menu </summary>
+        public async Task OpenAccount(string name)
+        {
+            var accounts = (AccountsPageVM)Page<AccountsDisplayPage>().BindingContext;
+            await Do(() => accounts.ItemClickedCommand.Execute(accounts.ItemsList.Single(a => a.ac_name == name)));
+            Page<MainHome>();
+        }
+
+        /// <summary> The side menu of the account home </summary>
+        public Page Menu => ((MasterDetailPage)App.MainPage).Master;
+
+        /// <summary> Sends one request to the server stand-in, as another device of a user would </summary>
+        public static JObject Call(object request) => JObject.Parse(Backend.Handle(JsonConvert.SerializeObject(request)));
+
+        public static int UserId(string email) => Backend.Data.UserByEmail(email).Id;
+
+        /// <summary> A new account of the user, made on the server; returns its id </summary>
+        public static int NewAccount(string email, string name)
+        {
+            Call(new { Action = "Add_Account", AcName = name, AcDetail = "details of " + name, ID = UserId(email) });
+            lock (Backend.Data) return Backend.Data.Accounts.Last(a => a.Name == name).Id;
         }
 
         /// <summary> A new user, registered and activated on the server, with a unique email </summary>

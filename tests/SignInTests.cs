@@ -20,15 +20,6 @@ namespace mInventory.Tests
             await run.Fill(run.Phraze("FL_PasswordVr"), verify);
         }
 
-        static async Task SignIn(AppRun run, string email, string password)
-        {
-            await run.Tap(run.Phraze("Login"));
-            run.Page<LoginPage>();
-            await run.Fill(run.Phraze("FL_Email"), email);
-            await run.Fill(run.Phraze("FL_Password"), password);
-            await run.Tap(run.Phraze("Login"));
-        }
-
         [Fact]
         public async Task SignUpChecksTheFormThenRegistersAndRefusesAUsedEmail()
         {
@@ -116,7 +107,7 @@ namespace mInventory.Tests
                 lock (AppRun.Backend.Mails) mails = AppRun.Backend.Mails.Count(m => m.StartsWith("To: " + email));
                 run.Answer("Ok", "Yes");
                 int mark = run.OutputMark();
-                await SignIn(run, email, "secret1");
+                await run.SignIn(email, "secret1");
                 string shown = run.OutputSince(mark);
                 Assert.Contains(run.Phraze("Email_Not_Activated"), shown);
                 Assert.Contains(run.Phraze("DoResendEmailVerif"), shown);
@@ -125,7 +116,7 @@ namespace mInventory.Tests
                 lock (AppRun.Backend.Mails) Assert.Equal(mails + 1, AppRun.Backend.Mails.Count(m => m.StartsWith("To: " + email)));
 
                 AppRun.Activate(email);
-                await SignIn(run, email, "secret1");
+                await run.SignIn(email, "secret1");
                 run.Page<AccountsDisplayPage>();
             }
         }
@@ -151,7 +142,7 @@ namespace mInventory.Tests
                 lock (AppRun.Backend.Mails) mail = AppRun.Backend.Mails.Last(m => m.StartsWith("To: " + user.Email));
                 string newPassword = Regex.Match(mail, @"new password is: (\S+)").Groups[1].Value;
                 Assert.NotEqual(user.Password, newPassword);
-                await SignIn(run, user.Email, newPassword);
+                await run.SignIn(user.Email, newPassword);
                 run.Page<AccountsDisplayPage>();
             }
         }
@@ -162,27 +153,22 @@ namespace mInventory.Tests
             var first = AppRun.NewUser("Fay");
             var second = AppRun.NewUser("Gus");
             var server = AppRun.Backend;
-            foreach (var u in new[] { first, second })
-            {
-                int id = server.Data.UserByEmail(u.Email).Id;
-                server.Handle($"{{\"Action\":\"Add_Account\",\"AcName\":\"Home {u.Name}\",\"AcDetail\":\"\",\"ID\":{id}}}");
-            }
-            int firstId = server.Data.UserByEmail(first.Email).Id;
-            int acId = server.Data.Accounts.Single(a => a.CreatorId == firstId).Id;
-            server.Handle($"{{\"Action\":\"Add_Inventory\",\"InvName\":\"Shelf\",\"InvDetail\":\"\",\"ActionOwner\":{firstId},\"AccountID\":{acId}}}");
-            server.Handle($"{{\"Action\":\"AddProduct\",\"PrName\":\"Tea\",\"PrDetail\":\"\",\"ActionOwner\":{firstId},\"AccountID\":{acId}}}");
+            AppRun.NewAccount(second.Email, "Home Gus");
+            int acId = AppRun.NewAccount(first.Email, "Home Fay");
+            int firstId = AppRun.UserId(first.Email);
+            AppRun.Call(new { Action = "Add_Inventory", InvName = "Shelf", InvDetail = "", ActionOwner = firstId, AccountID = acId });
+            AppRun.Call(new { Action = "AddProduct", PrName = "Tea", PrDetail = "", ActionOwner = firstId, AccountID = acId });
             int invId = server.Data.Inventories.Single(i => i.AccountId == acId).Id;
             int prId = server.Data.Products.Single(p => p.AccountId == acId).Id;
-            server.Handle($"{{\"Action\":\"AddStockItem\",\"AccountID\":{acId},\"FromInvID\":0,\"ToInvID\":{invId},\"ProductID\":{prId},\"QuantityChange\":5,\"OwnerID\":{firstId}}}");
+            AppRun.Call(new { Action = "AddStockItem", AccountID = acId, FromInvID = 0, ToInvID = invId, ProductID = prId, QuantityChange = 5, OwnerID = firstId });
 
             using (var run = new AppRun())
             {
                 foreach (var (u, transactions) in new[] { (first, 1), (second, 0) })
                 {
-                    await SignIn(run, u.Email, u.Password);
-                    var accounts = (AccountsPageVM)run.Page<AccountsDisplayPage>().BindingContext;
-                    await run.Do(() => accounts.ItemClickedCommand.Execute(accounts.ItemsList.Single()));
-                    var menu = ((MasterDetailPage)run.App.MainPage).Master;
+                    await run.SignIn(u.Email, u.Password);
+                    await run.OpenAccount("Home " + u.Name);
+                    var menu = run.Menu;
                     await run.Tap(run.Phraze("Ph_Transactions"), menu);
                     var list = (TransactionsPageVM)run.Page<TransactionsPage>().BindingContext;
                     Assert.Equal(transactions, list.ItemsList?.Count ?? 0);

@@ -75,7 +75,7 @@ namespace mInventory
                 return;
             }
             if (!(EmailValidatorBehavior.ValidateEmailInput(InputEmail))){
-                await NavHelper.DisplayAlert(phrase_ErrTy, MyApp.GetPhraze("RegEntValidPass"), phrase_Ok);
+                await NavHelper.DisplayAlert(phrase_ErrTy, MyApp.GetPhraze("RegEntValidEmail"), phrase_Ok);
                 return;
             }
             // The comparison is case-sensitive, so the user's own address in different casing

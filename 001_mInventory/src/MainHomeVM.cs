@@ -55,8 +55,8 @@ namespace mInventory
                 AccountName = MyApp.SelectedAccount.ac_name;
                 AccountCreationDate = MyApp.SelectedAccount.ac_creation_date;
                 AccountCreatorName = MyApp.SelectedAccount.ac_creator_name;
-                // Both totals are built from ac_total_pr, with a "/s" suffix after the unit word.
-                AccountTotalInv = MyApp.SelectedAccount.ac_total_pr +" "+MyApp.GetPhraze("Ph_Inventory")+"/s";
+                // Each total is followed by its unit word and a "/s" suffix.
+                AccountTotalInv = MyApp.SelectedAccount.ac_total_inv +" "+MyApp.GetPhraze("Ph_Inventory")+"/s";
                 AccountTotalProducts = MyApp.SelectedAccount.ac_total_pr +" "+MyApp.GetPhraze("Ph_Product")+"/s";
             }
         }
