@@ -423,6 +423,7 @@ namespace mInventory
             UserID = user.usr_id;
             // The date is stored as text in the current culture's format.
             UserRegDate = user.usr_reg_date.ToString();
+            DependencyService.Get<IDeviceAzureReg>().RegisterDevice(user.usr_id);
             NavigateMainPage("FirstPageAfterLogin");
         }
         /// <summary> Clears the user data and returns to the login page </summary>
@@ -441,6 +442,7 @@ namespace mInventory
             Locations = null;
             Transactions = null;
             SelectedAccount = null;
+            DependencyService.Get<IDeviceAzureReg>().UnRegisterDevice();
             await SavePropertiesAsync();
             NavigateMainPage("LoginRegPage");
         }

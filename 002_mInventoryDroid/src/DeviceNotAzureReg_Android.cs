@@ -4,6 +4,7 @@ using Gcm.Client;
 
 
 
+[assembly: Xamarin.Forms.Dependency(typeof(mInventory.Droid.DeviceNotAzureReg_Android))]
 namespace mInventory.Droid
 {
     public class DeviceNotAzureReg_Android : IDeviceAzureReg
