@@ -187,6 +187,7 @@ namespace mInventory
         private async Task SetStatusMessage(string msg, int waitMilliSec = 0)
         {
             PopMessage = msg;
+            StatusMessage = msg;
 
             if (waitMilliSec > 0)
                 await Task.Delay(waitMilliSec);
