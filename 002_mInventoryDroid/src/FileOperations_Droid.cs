@@ -21,6 +21,7 @@ namespace mInventory.Droid
             var ext_path = (string)(Java.Lang.Object)Android.OS.Environment.ExternalStorageDirectory;
             string final_path = System.IO.Path.Combine(ext_path, dir_path);
             var dirExists = System.IO.Directory.Exists(final_path);
+            if (!dirExists) System.IO.Directory.CreateDirectory(final_path);
 
 
             // The trailing slash means a null or empty filename returns the folder path ending in
@@ -71,7 +72,7 @@ namespace mInventory.Droid
             string path=null;
             try
             {
-                // The folder is not created here. If it is absent, the write throws and null is
+                // ExternalStoragePathToFile creates the folder; if the write throws, null is
                 // returned.
                 path = this.ExternalStoragePathToFile(fileName);
                 File.WriteAllBytes(path, file);
