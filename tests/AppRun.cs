@@ -115,6 +115,33 @@ namespace mInventory.Tests
                 g.SendTapped(view);
         });
 
+        /// <summary> The rows of the page's list as the list shows them (their cells are made on first look) </summary>
+        public Task<List<View>> Rows(Page on = null) => Ui(() =>
+        {
+            var items = ((ITemplatedItemsView<Cell>)Descendants(on ?? Top).OfType<ListView>().First()).TemplatedItems;
+            return Enumerable.Range(0, items.Count).Select(i => ((ViewCell)items[i]).View).ToList();
+        });
+
+        /// <summary> The texts of the labels in the view </summary>
+        public static List<string> Texts(Element e) => Descendants(e).OfType<Label>().Select(l => l.Text).ToList();
+
+        /// <summary> Taps the row of the page's list that shows the text </summary>
+        public async Task TapRow(string text)
+        {
+            var rows = await Rows();
+            int i = rows.FindIndex(r => Texts(r).Contains(text));
+            Assert.True(i >= 0, "no row shows " + text);
+            await Do(() => Descendants(Top).OfType<ListView>().First().NotifyRowTapped(i, (Cell)rows[i].Parent));
+        }
+
+        /// <summary> Taps the footer's back button (an arrow with no caption) </summary>
+        public Task TapBack() => Do(() =>
+        {
+            var back = Descendants(Top).OfType<Includes.PageFooter>().Single().FindByName<Grid>("footerCont").Children.OfType<Frame>().Single();
+            foreach (var g in back.GestureRecognizers.OfType<TapGestureRecognizer>())
+                g.SendTapped(back);
+        });
+
         /// <summary> Types the text into the entry that shows the placeholder </summary>
         public Task Fill(string placeholder, string text) =>
             Do(() => Descendants(Top).OfType<Entry>().First(e => e.Placeholder == placeholder).Text = text);

@@ -130,6 +130,7 @@ namespace mInventory
             // A non-null list replaces the whole collection and ends here; the welcome alert is
             // shown only when the loader returns no list.
             if (_ItemsLoader.ItemsList != null) { this.ItemsList = _ItemsLoader.ItemsList; return; }
+            this.ItemsList.Clear();
 
             // The flag is a plain field with no setter or notification, so it must be set before
             // the load finishes to take effect.
