@@ -98,7 +98,7 @@ namespace mInventory.Tests
         public async Task SwitchAccountClearsTheCachesAndOpensAnother()
         {
             var dee = AppRun.NewUser("Dee");
-            AppRun.NewAccount(dee.Email, "Shop");
+            Stock(AppRun.NewAccount(dee.Email, "Shop"), 1, 0);
             int depot = AppRun.NewAccount(dee.Email, "Depot");
             using var run = new AppRun();
             await run.SignIn(dee.Email, dee.Password);
