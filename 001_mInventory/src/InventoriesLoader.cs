@@ -71,10 +71,11 @@ namespace mInventory
             }
 
             // An account with no inventories clears the cache to null, so the next cached load
-            // asks the server again. ItemsList keeps its old contents.
+            // asks the server again. ItemsList is emptied.
             if (data.message == "No_Inventories_ForAccount")
             {
                 MyApp.Inventories = null;
+                ItemsList = new ObservableCollection<Inventory>();
             }
             else
             {
