@@ -10,9 +10,6 @@ namespace mInventory
 		public ContactPage()
 		{
 			InitializeComponent();
-			// Runs with the default empty reason, which matches no case, so the header keeps an
-			// empty title and no icon is set until Init is called again with a reason.
-			Init();
 		}
 		public void Init(string reason = "", Action e = null)
 		{

@@ -11,7 +11,7 @@ namespace mInventory
         public LoginRegPage()
         {
 
-            // Builds the XAML tree, including TitleLabel, so it must run before Init.
+            // Builds the XAML tree, so it must run before Init.
             InitializeComponent();
             Init();
 

@@ -65,6 +65,14 @@ namespace mInventory
             // URL.
             Url = isDebug ? Keys.ServiceUrlInternetDebug : Url;
 
+            // Asks the server for its newest app build (app_vr) too, as the overload below does.
+            if (getAppVersion)
+            {
+                JObject tempJson = JObject.FromObject(obj);
+                tempJson.Add("fAction", Keys.ServerReturnAppVersion);
+                obj = tempJson;
+            }
+
             try
             {
                 // Flurl timeout of 20 seconds; the caller's own timer may fire first or later

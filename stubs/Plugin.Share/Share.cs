@@ -23,7 +23,7 @@ namespace Plugin.Share
 {
     public static class CrossShare
     {
-        public static bool IsSupported => true;
+        public static bool IsSupported { get; set; } = true;
         public static IShare Current { get; } = new ConsoleShare();
 
         class ConsoleShare : IShare
