@@ -211,7 +211,7 @@ namespace mInventory
         public async void SearchActionTapped()
         {
             // Search waits until a list has been loaded.
-            if(ItemsList==null)
+            if(FullItemsList==null)
                 return;
 
             SearchPage sPage = new SearchPage();

@@ -39,7 +39,7 @@ namespace mInventory
 
             // ItemsList and ItemClickedCommand are resolved against whatever BindingContext the
             // page has, so the list only fills and responds to taps once that context is a
-            // SearchViewModel.
+            // SearchPageVM.
             searchResultList.SetBinding(ItemsView<Cell>.ItemsSourceProperty, new Binding(nameof(SearchPageVM.ItemsList)));
             searchResultList.SetBinding(BListView.ItemClickCommandProperty, new Binding(nameof(SearchPageVM.ItemClickedCommand)));
 

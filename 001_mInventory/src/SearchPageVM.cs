@@ -328,7 +328,7 @@ namespace mInventory
 				else if (SearchFilter == MyApp.GetPhraze("SearchDetails"))
 				{
 					list = from x in sourceList
-						   where x.Details.ToLower().Contains(Keyword)
+						   where (x.Details ?? "").ToLower().Contains(Keyword)
 						   select x;
 				}
 				else if (SearchFilter == MyApp.GetPhraze("SearchTrFromInv"))

@@ -33,6 +33,7 @@ namespace mInventory
             InitializeComponent();
             // Runs after InitializeComponent so the named footer elements already exist.
             Init();
+            _pageFooter.SetBackButton(async () => await NavHelper.PopAsync());
         }
     }
 }
