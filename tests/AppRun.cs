@@ -115,6 +115,36 @@ namespace mInventory.Tests
                 g.SendTapped(view);
         });
 
+        /// <summary> Taps the back button of the page footer </summary>
+        public Task Back() => Do(() =>
+        {
+            var frame = Descendants(Descendants(Top).OfType<Includes.PageFooter>().Last()).OfType<Frame>().Last(f => f.GestureRecognizers.Count > 0);
+            foreach (var g in frame.GestureRecognizers.OfType<TapGestureRecognizer>()) g.SendTapped(frame);
+        });
+
+        /// <summary> The cells the list view of the page makes for its items </summary>
+        public static IList<Cell> Cells(Page page) => ((ITemplatedItemsView<Cell>)Descendants(page).OfType<ListView>().First()).TemplatedItems.ToList();
+
+        static IEnumerable<string> Texts(Cell c) => Descendants(((ViewCell)c).View).OfType<Label>().Select(l => l.Text);
+
+        /// <summary> The rows of the visible page's list, each as the texts its labels show, joined by " | " </summary>
+        public Task<List<string>> Rows() => Ui(() => Cells(Top).Select(c => string.Join(" | ", Texts(c))).ToList());
+
+        /// <summary> Taps the list row that shows the text; with icon, taps the row's tappable icon instead </summary>
+        public Task TapRow(string text, bool icon = false) => Do(() =>
+        {
+            var list = Descendants(Top).OfType<ListView>().First();
+            var cells = Cells(Top);
+            var cell = cells.First(c => Texts(c).Contains(text));
+            if (!icon)
+            {
+                list.NotifyRowTapped(cells.IndexOf(cell), cell);
+                return;
+            }
+            var view = Descendants(((ViewCell)cell).View).OfType<View>().First(v => v.GestureRecognizers.Any());
+            foreach (var g in view.GestureRecognizers.OfType<TapGestureRecognizer>()) g.SendTapped(view);
+        });
+
         /// <summary> Types the text into the entry that shows the placeholder </summary>
         public Task Fill(string placeholder, string text) =>
             Do(() => Descendants(Top).OfType<Entry>().First(e => e.Placeholder == placeholder).Text = text);

@@ -448,6 +448,7 @@ namespace mInventory
             {
                 MyApp.DeleteProductImage(PhotoName);
                 PhotoImagePath = null;
+                isPhotoExist = false;
             }
             else
             {

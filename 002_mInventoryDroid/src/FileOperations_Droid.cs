@@ -21,6 +21,8 @@ namespace mInventory.Droid
             var ext_path = (string)(Java.Lang.Object)Android.OS.Environment.ExternalStorageDirectory;
             string final_path = System.IO.Path.Combine(ext_path, dir_path);
             var dirExists = System.IO.Directory.Exists(final_path);
+            if (!dirExists)
+                System.IO.Directory.CreateDirectory(final_path);
 
 
             // The trailing slash means a null or empty filename returns the folder path ending in
@@ -71,8 +73,6 @@ namespace mInventory.Droid
             string path=null;
             try
             {
-                // The folder is not created here. If it is absent, the write throws and null is
-                // returned.
                 path = this.ExternalStoragePathToFile(fileName);
                 File.WriteAllBytes(path, file);
             }
