@@ -142,6 +142,7 @@ namespace mInventory
             {
                 //Set Refresh after add/updation
                 callbackSuccess = _location.successCallback;
+                _location.successCallback = null;
             }
         }
 

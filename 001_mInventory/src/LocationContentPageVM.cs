@@ -106,18 +106,18 @@ namespace mInventory
 
         void SetList()
         {
-            // Cleared first so the list stays empty if either cache is not loaded yet.
+            // Cleared first so the list stays empty if the locations are not loaded yet.
             ItemsList = null;
 
-            // If products or locations are not loaded, return
-            if (MyApp.Products == null || MyApp.Locations == null)
+            // If locations are not loaded, return
+            if (MyApp.Locations == null)
                 return;
            
             // Locations and products are sorted separately, so child locations always come before
             // products whatever the sort option.
             var _locations = SortList(new List<IListItem>(Array.FindAll(MyApp.Locations, loc => loc.loc_parent_id == ThisLocation.id)));
 
-            var products = SortList(new List<IListItem>(Array.FindAll(MyApp.Products, pr => pr.pr_location_id == ThisLocation.id)));
+            var products = SortList(new List<IListItem>(Array.FindAll(MyApp.Products ?? new Product[0], pr => pr.pr_location_id == ThisLocation.id)));
             List<IListItem> items = new List<IListItem>();
 
             if (_locations != null)
@@ -212,8 +212,8 @@ namespace mInventory
             if (loc == null)
                 return;
 
-            // Uses += so each visit to the edit page adds another handler to the same cached
-            // location, and a success runs them all.
+            // Uses += so a handler already set (by the product page) runs too; the edit page takes
+            // them over when it opens.
             loc.successCallback += () => LocationAddModifySuccess();
             MessagingCenter.Send<object, Location>(this, "InitLocationAddModify", loc);
         }

@@ -188,8 +188,7 @@ namespace mInventory
                 loca.isNewItem = true;
             }
 
-            // The callback is appended with +=, so re-opening the same location adds another
-            // callback that also fires on success.
+            // Appended with +=; the edit page takes the callbacks over when it opens.
             loca.successCallback += async () =>
             {
                 await NavHelper.PopAsync();
