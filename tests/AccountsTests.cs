@@ -61,7 +61,7 @@ namespace mInventory.Tests
             Share(depot, ann.Email, spectator: true);
             using var again = run.Restart();
             Assert.Equal(new[] { "Shop details of Shop 1/2 warehouse.png", "Depot details of Depot 0/0 warehouse_shared_spec.png" },
-                         (await again.Rows()).Select(Row));
+                         (await again.RowViews()).Select(Row));
             await again.TapRow("Depot");
             again.Page<MainHome>();
             Assert.Equal(depot, again.App.SelectedAccount.ac_id);
@@ -124,7 +124,7 @@ namespace mInventory.Tests
             AppRun.NewAccount(eli.Email, "Shop");
             Share(AppRun.NewAccount(AppRun.NewUser("Fox").Email, "Depot"), eli.Email);
             using var run = await Manage(eli);
-            var rows = await run.Rows();
+            var rows = await run.RowViews();
             await run.Tap(run.Phraze("EditOff"));
             Assert.Equal(new[] { 1.0, 0.5 }, rows.Select(r => r.Opacity));
             await run.Tap(run.Phraze("EditOn"));
@@ -132,8 +132,8 @@ namespace mInventory.Tests
 
             AppRun.NewAccount(eli.Email, "Annex");
             await run.Tap(run.Phraze("Refresh"));
-            Assert.Contains("Annex", (await run.Rows()).SelectMany(AppRun.Texts));
-            await run.TapBack();
+            Assert.Contains("Annex", (await run.RowViews()).SelectMany(AppRun.Texts));
+            await run.Back();
             run.Page<AccountsDisplayPage>();
         }
 
@@ -157,7 +157,7 @@ namespace mInventory.Tests
             await run.Fill(run.Phraze("Enter_FldDetails"), "back yard");
             await run.Tap(run.Phraze("Add"));
             run.Page<AccountsPage>();
-            Assert.Contains((await run.Rows()).Select(AppRun.Texts), t => t.Contains("Annex") && t.Contains("back yard"));
+            Assert.Contains((await run.RowViews()).Select(AppRun.Texts), t => t.Contains("Annex") && t.Contains("back yard"));
             int gilId = AppRun.UserId(gil.Email);
             lock (Data) Assert.Equal(1, Data.Level(Data.Accounts.Single(a => a.Name == "Annex" && a.CreatorId == gilId).Id, gilId));
 
@@ -179,7 +179,7 @@ namespace mInventory.Tests
             var form = run.Page<AddAccountPage>();
             foreach (var caption in new[] { "UpdateIcon", "DeleteIcon", "AddUser" })
                 Assert.Contains(run.Phraze(caption), AppRun.Texts(form));
-            Assert.Equal(new[] { "Hal", hal.Email, "Ida", ida.Email }, (await run.Rows()).SelectMany(AppRun.Texts));
+            Assert.Equal(new[] { "Hal", hal.Email, "Ida", ida.Email }, (await run.RowViews()).SelectMany(AppRun.Texts));
 
             await run.Fill(run.Phraze("Enter_FldAcName"), "");
             Assert.Contains(run.Phraze("FldIsShort"), await Tapped(run, "UpdateIcon"));
@@ -187,7 +187,7 @@ namespace mInventory.Tests
             Assert.Contains(run.Phraze("Account_Modified"), await Tapped(run, "UpdateIcon"));
             run.Page<AccountsPage>();
             Assert.Contains(run.Phraze("EditOff"), AppRun.Texts(run.Top));
-            Assert.Contains("Corner shop", (await run.Rows()).SelectMany(AppRun.Texts));
+            Assert.Contains("Corner shop", (await run.RowViews()).SelectMany(AppRun.Texts));
             lock (Data) Assert.Equal("Corner shop", Data.Account(shop).Name);
         }
 
@@ -206,7 +206,7 @@ namespace mInventory.Tests
             run.Answer(run.Phraze("Delete"));
             Assert.Contains(run.Phraze("Account_Deleted"), await Tapped(run, "DeleteIcon"));
             run.Page<AccountsPage>();
-            Assert.Empty(await run.Rows());
+            Assert.Empty(await run.RowViews());
             lock (Data) Assert.True(Data.Account(old) == null && !Data.Inventories.Any(i => i.AccountId == old));
         }
 
@@ -233,7 +233,7 @@ namespace mInventory.Tests
 
                 await run.Tap(run.Phraze("EditOff"));
                 await run.TapRow("Shop");
-                Assert.Contains(lea.Email, (await run.Rows()).SelectMany(AppRun.Texts));
+                Assert.Contains(lea.Email, (await run.RowViews()).SelectMany(AppRun.Texts));
                 await run.Tap(run.Phraze("AddUser"));
                 await run.Fill(run.Phraze("AddUsr_UsrEmailFld"), max.Email);
                 await run.Do(() => AppRun.Descendants(run.Top).OfType<Switch>().Single().IsToggled = true);
@@ -248,7 +248,7 @@ namespace mInventory.Tests
             }
             using var other = new AppRun();
             await other.SignIn(max.Email, max.Password);
-            Assert.Equal("Shop details of Shop 0/0 warehouse_shared_spec.png", Row((await other.Rows()).Single()));
+            Assert.Equal("Shop details of Shop 0/0 warehouse_shared_spec.png", Row((await other.RowViews()).Single()));
         }
 
         [Fact]
@@ -259,7 +259,7 @@ namespace mInventory.Tests
             int shop = AppRun.NewAccount(ned.Email, "Shop");
             Share(shop, oda.Email);
             using var run = await Manage(ned, edit: "Shop");
-            var rows = await run.Rows();
+            var rows = await run.RowViews();
             View Trash(View row) => AppRun.Descendants(row).OfType<CachedImage>().Single(i => ((FileImageSource)i.Source).File == "delete_s.png");
             Assert.Equal(new[] { false, true }, rows.Select(r => Trash(r).IsVisible));
             Func<Task> tapTrash = () => run.Do(() => Trash(rows[1]).GestureRecognizers.OfType<TapGestureRecognizer>().Single().SendTapped(Trash(rows[1])));

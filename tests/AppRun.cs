@@ -116,7 +116,7 @@ namespace mInventory.Tests
         });
 
         /// <summary> The rows of the page's list as the list shows them (their cells are made on first look) </summary>
-        public Task<List<View>> Rows(Page on = null) => Ui(() =>
+        public Task<List<View>> RowViews(Page on = null) => Ui(() =>
         {
             var items = ((ITemplatedItemsView<Cell>)Descendants(on ?? Top).OfType<ListView>().First()).TemplatedItems;
             return Enumerable.Range(0, items.Count).Select(i => ((ViewCell)items[i]).View).ToList();
@@ -125,21 +125,34 @@ namespace mInventory.Tests
         /// <summary> The texts of the labels in the view </summary>
         public static List<string> Texts(Element e) => Descendants(e).OfType<Label>().Select(l => l.Text).ToList();
 
-        /// <summary> Taps the row of the page's list that shows the text </summary>
-        public async Task TapRow(string text)
+        /// <summary> Taps the back button of the page footer </summary>
+        public Task Back() => Do(() =>
         {
-            var rows = await Rows();
-            int i = rows.FindIndex(r => Texts(r).Contains(text));
-            Assert.True(i >= 0, "no row shows " + text);
-            await Do(() => Descendants(Top).OfType<ListView>().First().NotifyRowTapped(i, (Cell)rows[i].Parent));
-        }
+            var frame = Descendants(Descendants(Top).OfType<Includes.PageFooter>().Last()).OfType<Frame>().Last(f => f.GestureRecognizers.Count > 0);
+            foreach (var g in frame.GestureRecognizers.OfType<TapGestureRecognizer>()) g.SendTapped(frame);
+        });
 
-        /// <summary> Taps the footer's back button (an arrow with no caption) </summary>
-        public Task TapBack() => Do(() =>
+        /// <summary> The cells the list view of the page makes for its items </summary>
+        public static IList<Cell> Cells(Page page) => ((ITemplatedItemsView<Cell>)Descendants(page).OfType<ListView>().First()).TemplatedItems.ToList();
+
+        static IEnumerable<string> Texts(Cell c) => Texts(((ViewCell)c).View);
+
+        /// <summary> The rows of the visible page's list, each as the texts its labels show, joined by " | " </summary>
+        public Task<List<string>> Rows() => Ui(() => Cells(Top).Select(c => string.Join(" | ", Texts(c))).ToList());
+
+        /// <summary> Taps the list row that shows the text; with icon, taps the row's tappable icon instead </summary>
+        public Task TapRow(string text, bool icon = false) => Do(() =>
         {
-            var back = Descendants(Top).OfType<Includes.PageFooter>().Single().FindByName<Grid>("footerCont").Children.OfType<Frame>().Single();
-            foreach (var g in back.GestureRecognizers.OfType<TapGestureRecognizer>())
-                g.SendTapped(back);
+            var list = Descendants(Top).OfType<ListView>().First();
+            var cells = Cells(Top);
+            var cell = cells.First(c => Texts(c).Contains(text));
+            if (!icon)
+            {
+                list.NotifyRowTapped(cells.IndexOf(cell), cell);
+                return;
+            }
+            var view = Descendants(((ViewCell)cell).View).OfType<View>().First(v => v.GestureRecognizers.Any());
+            foreach (var g in view.GestureRecognizers.OfType<TapGestureRecognizer>()) g.SendTapped(view);
         });
 
         /// <summary> Types the text into the entry that shows the placeholder </summary>
