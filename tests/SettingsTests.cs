@@ -35,13 +35,6 @@ namespace mInventory.Tests
             return run.OutputSince(mark);
         }
 
-        /// <summary> Taps the back icon of the page's footer </summary>
-        static Task Back(AppRun run) => run.Do(() =>
-        {
-            var back = run.Top.Descendants().OfType<PageFooter>().Single().Descendants().OfType<Frame>().Single(f => f.GestureRecognizers.Count > 0);
-            foreach (var g in back.GestureRecognizers.OfType<TapGestureRecognizer>()) g.SendTapped(back);
-        });
-
         static Task HardwareBack(AppRun run) => run.Do(() => AndroidHost.CurrentActivity.OnBackPressed());
 
         static string[] Texts(Element e) => e.Descendants().OfType<Label>().Select(l => l.Text).ToArray();
@@ -62,13 +55,13 @@ namespace mInventory.Tests
                 Assert.Contains(user.Name, Texts(run.Top));
                 Assert.Contains(user.Email, Texts(run.Top));
                 Assert.DoesNotContain(run.Phraze("AppUpdate_Msg"), run.OutputSince(0));
-                await Back(run);
+                await run.Back();
                 await run.OpenAccount("Home " + user.Name);
 
                 await run.Tap(run.Phraze("Ph_Settings"), run.Menu);
                 run.Page<SettingsPage>();
                 Assert.False(((MasterDetailPage)run.App.MainPage).IsPresented);
-                await Back(run);
+                await run.Back();
                 Assert.True(((MasterDetailPage)run.App.MainPage).IsPresented);
             }
         }
@@ -110,7 +103,7 @@ namespace mInventory.Tests
                 Assert.Contains(run.Phraze("TurnOffNotif"), Texts(run.Top));
                 var manager = (Android.App.NotificationManager)Android.App.Application.Context.GetSystemService(Android.Content.Context.NotificationService);
                 manager.Enabled = false;
-                await Back(run);
+                await run.Back();
                 await run.Tap(run.Phraze("SettingsPage"));
                 Assert.True(((SettingsPageVM)run.Page<SettingsPage>().BindingContext).isNotifIconOff);
                 Assert.Contains("INTENT android.settings.APPLICATION_DETAILS_SETTINGS package:com.mivilia.mInventory",
@@ -160,7 +153,7 @@ namespace mInventory.Tests
                 Assert.Equal("Merchandise ite", entries[4].Text);
                 Assert.DoesNotContain("ALERT", await Shown(run, () => HardwareBack(run)));
                 await HardwareBack(run);
-                await Back(run);
+                await run.Back();
                 Assert.Contains("Manage Shops", Texts(run.Page<AccountsDisplayPage>()));
                 using (var again = run.Restart())
                 {

@@ -51,14 +51,6 @@ namespace mInventory.Tests
         static string[] Results(AppRun run) => Vm<SearchPageVM>(run).ItemsList.Select(r => r.Name).ToArray();
         static Task Pick(AppRun run, string name) => run.Do(() => Vm<SearchPageVM>(run).ItemClickedCommand.Execute(Vm<SearchPageVM>(run).ItemsList.First(r => r.Name.StartsWith(name))));
 
-        /// <summary> Taps the footer's Back (the icon without a caption) </summary>
-        static Task Back(AppRun run) => run.Do(() =>
-        {
-            var back = AppRun.Descendants(run.Top).OfType<Includes.PageFooter>().Single().Content;
-            var frame = AppRun.Descendants(back).OfType<Frame>().Single(f => f.GestureRecognizers.Count > 0);
-            foreach (var g in frame.GestureRecognizers.OfType<TapGestureRecognizer>()) g.SendTapped(frame);
-        });
-
         [Fact]
         public async Task TransactionsListTheAccountsStockChangesNewestFirst()
         {
@@ -79,7 +71,7 @@ namespace mInventory.Tests
                 string day = trs[0].Date.ToString("d");
                 Assert.Equal(new[] { $"4 Bolt From Store To Van By Tina On {day}", $"10 Bolt To Store By Tina On {day}" }, vm.ItemsList.Select(t => t.CellText));
 
-                await Back(run);
+                await run.Back();
                 Assert.True(((MasterDetailPage)run.App.MainPage).IsPresented);
             }
         }
@@ -102,7 +94,7 @@ namespace mInventory.Tests
                     Assert.Contains($"ID #{trs[row].Id}", shown);
                     Assert.Contains(trs[row].Date.ToString("MMMM d, yyyy h:mm tt"), shown);
                     foreach (var text in expect) Assert.Contains(text, shown);
-                    await Back(run);
+                    await run.Back();
                     run.Page<TransactionsPage>();
                 }
             }
