@@ -74,10 +74,13 @@ namespace mInventory.Tests
         {
             using (var run = await SignedInOnAccount("Garage"))
             {
-                await StorePhoto(run, 1, "Product_1_100.jpg", new byte[] { 1 });
-                await StorePhoto(run, 2, "Product_2_100.jpg", new byte[] { 2 });
                 var page = await OpenBackupPage(run);
                 await run.Tap("Link DropbBox");
+                await run.Tap("BackUp Images");
+                Assert.Equal("No local images found, skipping backup", page.StatusMessage);
+
+                await StorePhoto(run, 1, "Product_1_100.jpg", new byte[] { 1 });
+                await StorePhoto(run, 2, "Product_2_100.jpg", new byte[] { 2 });
                 await run.Tap("BackUp Images");
                 Assert.Equal(new[] { "Product_1_100.jpg", "Product_2_100.jpg" }, Remote("Garage"));
 
@@ -87,7 +90,6 @@ namespace mInventory.Tests
                 Assert.Equal(new[] { "Product_1_200.jpg", "Product_2_100.jpg" }, Remote("Garage"));
                 Assert.Null(await run.Ui(() => run.App.GetProductImage(Keys.PhotoProductSuffix + 2)));
                 Assert.False(page.IsBusyCritical);
-                Assert.NotNull(page.StatusMessage);
             }
         }
 

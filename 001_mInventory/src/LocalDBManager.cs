@@ -92,6 +92,8 @@ namespace mInventory
                     args = new object[] { account };
                 }
 
+                // Before the first photo there is no table yet: the list is then empty.
+                await connection.CreateTableAsync<LocalImage>();
                 return await connection.QueryAsync<LocalImage>(query, args);
             }
             catch (Exception e)
