@@ -327,10 +327,6 @@ namespace InventoryServer
             var im = u == null ? null : D.InvMember(inv.Id, u.Id);
             if (im == null) return Fail("User_NotFound_InInv");
             D.InvMembers.Remove(im);
-            // a user who was in the account through inventory shares only leaves it with the last share
-            var m = D.Member(inv.AccountId, u.Id);
-            if (m != null && m.Level == 4 && !D.InvMembers.Any(x => x.UserId == u.Id && D.Inventory(x.InventoryId)?.AccountId == inv.AccountId))
-                D.Members.Remove(m);
             return Ok("User_Del_Success");
         }
         #endregion
