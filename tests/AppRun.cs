@@ -116,11 +116,7 @@ namespace mInventory.Tests
         });
 
         /// <summary> The rows of the page's list as the list shows them (their cells are made on first look) </summary>
-        public Task<List<View>> RowViews(Page on = null) => Ui(() =>
-        {
-            var items = ((ITemplatedItemsView<Cell>)Descendants(on ?? Top).OfType<ListView>().First()).TemplatedItems;
-            return Enumerable.Range(0, items.Count).Select(i => ((ViewCell)items[i]).View).ToList();
-        });
+        public Task<List<View>> RowViews(Page on = null) => Ui(() => Cells(on ?? Top).Select(c => ((ViewCell)c).View).ToList());
 
         /// <summary> The texts of the labels in the view </summary>
         public static List<string> Texts(Element e) => Descendants(e).OfType<Label>().Select(l => l.Text).ToList();

@@ -80,14 +80,13 @@ namespace mInventory.Tests
             if (cell.IsEnabled) list.NotifyRowTapped(index, cell);
         });
 
-        /// <summary> Taps the n-th tappable icon of the item's row, or the footer's back button </summary>
+        /// <summary> Taps the n-th tappable icon of the item's row </summary>
         static Task TapIcon(AppRun run, object item, int n = 0) => run.Do(() =>
         {
             var icon = AppRun.Descendants(item as Element ?? Row(run, item)).OfType<View>().Where(v => v.GestureRecognizers.Any()).ElementAt(n);
             Assert.True(icon.IsVisible);
             ((TapGestureRecognizer)icon.GestureRecognizers[0]).SendTapped(icon);
         });
-        static Task Back(AppRun run) => TapIcon(run, FooterView(run), AppRun.Descendants(FooterView(run)).OfType<View>().Count(v => v.GestureRecognizers.Any()) - 1);
 
         static Task Toolbar(AppRun run, string key) =>
             run.Do(() => ((IMenuItemController)run.Top.ToolbarItems.Single(t => t.Text == run.Phraze(key))).Activate());
@@ -116,7 +115,7 @@ namespace mInventory.Tests
                 Assert.Equal("Back,Main", Names(list));
                 var home = (MasterDetailPage)run.App.MainPage;
                 Assert.False(home.IsPresented);
-                await Back(run);
+                await run.Back();
                 Assert.True(home.IsPresented);
             }
             using (var run = new AppRun())
@@ -180,7 +179,7 @@ namespace mInventory.Tests
             await Tap(run, "EditOff");
             await TapRow(run, Item(list, "Old"));
             await Shows(run, "DelAllStchMsg", "DeleteIcon");
-            await Back(run);
+            await run.Back();
             Stock(s, s.Main, s.Tea, -5);
             Stock(s, s.Main, s.Cake, -2);
             await Tap(run, "Refresh");
@@ -207,7 +206,7 @@ namespace mInventory.Tests
                 await Tap(run, "EditOff");
                 await TapRow(run, Item(list, "Main"));
                 await Shows(run, "ShareInvUserLimitMsg", "AddUser");
-                await Back(run);
+                await run.Back();
                 await TapRow(run, Item(list, "Back"));
                 await Tap(run, "AddUser");
                 Assert.False(run.Page<AddDelegatePage>().FindByName<StackLayout>("SpectatorView").IsVisible);
@@ -261,7 +260,7 @@ namespace mInventory.Tests
             Assert.Equal("Cake 2,Tea 5", Lines(stock));
             await Toolbar(run, "SortQuantAsc");
             Assert.Equal("Tea 5,Cake 2", Lines(stock));
-            await Back(run);
+            await run.Back();
             run.Page<InventoryPage>();
             Assert.Equal(5, Qty(s.Main, s.Tea));
         }
@@ -414,7 +413,7 @@ namespace mInventory.Tests
             var stock = await OpenStock(run, await Open(run, s.Owner), "Main");
             await TapIcon(run, Line(stock, "Tea"));
             Assert.Equal("Tea", ((AddProductPageVM)run.Page<AddProductPage>().BindingContext).InputName);
-            await Back(run);
+            await run.Back();
             await TapRow(run, Line(stock, "Cake"));
             await run.Tap("Cake");
             Assert.Equal("Cake", ((AddProductPageVM)run.Page<AddProductPage>().BindingContext).InputName);

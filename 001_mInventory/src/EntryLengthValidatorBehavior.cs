@@ -3,30 +3,34 @@ using Xamarin.Forms;
 namespace mInventory
 {
     /// <summary>
-    /// Cuts the entry's text to MaxLength characters whenever it grows longer.
+    /// Cuts the text of an entry or editor to MaxLength characters whenever it grows longer.
     /// </summary>
-    public class EntryLengthValidatorBehavior : Behavior<Entry>
+    public class LengthValidatorBehavior<T> : Behavior<T> where T : InputView
     {
         public int MaxLength { get; set; }
 
-        protected override void OnAttachedTo(Entry entry)
+        protected override void OnAttachedTo(T view)
         {
-            base.OnAttachedTo(entry);
-            entry.TextChanged += OnTextChanged;
+            base.OnAttachedTo(view);
+            view.TextChanged += OnTextChanged;
         }
 
-        protected override void OnDetachingFrom(Entry entry)
+        protected override void OnDetachingFrom(T view)
         {
-            entry.TextChanged -= OnTextChanged;
-            base.OnDetachingFrom(entry);
+            view.TextChanged -= OnTextChanged;
+            base.OnDetachingFrom(view);
         }
 
         void OnTextChanged(object sender, TextChangedEventArgs e)
         {
             if (MaxLength > 0 && e.NewTextValue != null && e.NewTextValue.Length > MaxLength)
             {
-                ((Entry)sender).Text = e.NewTextValue.Substring(0, MaxLength);
+                ((T)sender).Text = e.NewTextValue.Substring(0, MaxLength);
             }
         }
+    }
+
+    public class EntryLengthValidatorBehavior : LengthValidatorBehavior<Entry>
+    {
     }
 }

@@ -70,11 +70,8 @@ namespace Dropbox.Api.Files
     {
         public string Name { get; internal set; }
         public string PathDisplay { get; internal set; }
-        public string PathLower => PathDisplay?.ToLowerInvariant();
         public bool IsFile => this is FileMetadata;
         public bool IsFolder => this is FolderMetadata;
-        public FileMetadata AsFile => this as FileMetadata;
-        public FolderMetadata AsFolder => this as FolderMetadata;
     }
 
     public class FileMetadata : Metadata
@@ -92,12 +89,8 @@ namespace Dropbox.Api.Files
 
     public class DeleteResult { public Metadata Metadata { get; internal set; } }
 
-    public class CreateFolderResult { public FolderMetadata Metadata { get; internal set; } }
-
     public class WriteMode
     {
-        /// <summary>Fails with "path/conflict/file/" when the file exists.</summary>
-        public sealed class Add : WriteMode { public static readonly Add Instance = new Add(); }
         public sealed class Overwrite : WriteMode { public static readonly Overwrite Instance = new Overwrite(); }
     }
 
@@ -149,14 +142,6 @@ namespace Dropbox.Api.Files
             var meta = Meta(display, disk);
             if (meta.IsFile) File.Delete(disk); else Directory.Delete(disk, true);
             return new DeleteResult { Metadata = meta };
-        });
-
-        public Task<CreateFolderResult> CreateFolderV2Async(string path) => Run(() =>
-        {
-            var (display, disk) = Resolve(path, false);
-            if (File.Exists(disk) || Directory.Exists(disk)) throw new DropboxException("path/conflict/folder/");
-            Directory.CreateDirectory(disk);
-            return new CreateFolderResult { Metadata = (FolderMetadata)Meta(display, disk) };
         });
 
         /// <summary>"/a/b" → ("/a/b", root/a/b); "" or "/" is the root, allowed only where rootOk.</summary>

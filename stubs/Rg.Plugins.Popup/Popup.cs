@@ -36,14 +36,6 @@ namespace Rg.Plugins.Popup.Pages
 
         /// <summary>True (the default) closes the popup when its background is tapped.</summary>
         protected virtual bool OnBackgroundClicked() => true;
-
-        /// <summary>What a tap on the background does; called by the host (or a test).</summary>
-        public async Task<bool> SendBackgroundClick()
-        {
-            var close = OnBackgroundClicked();
-            if (close) await PopupNavigation.Instance.RemovePageAsync(this);
-            return close;
-        }
     }
 }
 
