@@ -247,7 +247,7 @@ namespace mInventory.Tests
 
                 await Photo(run, "Delete");
                 Assert.Empty(Directory.GetFiles(Images(run)));
-                Assert.Empty(Rows(run));
+                await AppRun.WaitFor(() => Rows(run).Length == 0); // the row is deleted without being awaited
                 Assert.Null(await Shown(run));
 
                 await Photo(run, "SourceGallery");

@@ -18,10 +18,6 @@ namespace mInventory
             }
         }
 
-        public BListView() : this(ListViewCachingStrategy.RetainElement)
-        {
-        }
-
         /// <summary>
         /// The tap handler is attached here, so any caching strategy gets the command behaviour.
         /// </summary>

@@ -25,7 +25,6 @@ namespace Java.IO
     {
         public File(string path) { Path = path; }
         public string Path { get; }
-        public string AbsolutePath => System.IO.Path.GetFullPath(Path);
         public override string ToString() => Path;
     }
 }
@@ -46,9 +45,9 @@ namespace Android.Util
 {
     public class DisplayMetrics
     {
-        public int WidthPixels { get; set; } = 1080;
-        public int HeightPixels { get; set; } = 1920;
-        public float Density { get; set; } = 2.625f;
+        public int WidthPixels { get; } = 1080;
+        public int HeightPixels { get; } = 1920;
+        public float Density { get; } = 2.625f;
     }
 }
 
@@ -85,7 +84,7 @@ namespace Android.Provider
 
 namespace Android.Media
 {
-    public enum RingtoneType { Ringtone = 1, Notification = 2, Alarm = 4 }
+    public enum RingtoneType { Notification = 2 }
 
     public static class RingtoneManager
     {
@@ -125,13 +124,12 @@ namespace Android.Content.Res
 
 namespace Android.Content.PM
 {
-    [Flags] public enum ConfigChanges { Orientation = 128, ScreenLayout = 256, UiMode = 512, ScreenSize = 1024 }
+    [Flags] public enum ConfigChanges { Orientation = 128, ScreenSize = 1024 }
     public enum Permission { Denied = -1, Granted = 0 }
-    [Flags] public enum PackageInfoFlags { Activities = 1 }
+    [Flags] public enum PackageInfoFlags { }
 
     public class PackageInfo : Java.Lang.Object
     {
-        public string PackageName { get; internal set; }
         public string VersionName { get; internal set; }
         public int VersionCode { get; internal set; }
     }
@@ -144,7 +142,7 @@ namespace Android.Content.PM
         public PackageInfo GetPackageInfo(string packageName, PackageInfoFlags flags)
         {
             if (packageName != AndroidHost.PackageName) throw new NameNotFoundException(packageName);
-            return new PackageInfo { PackageName = packageName, VersionName = AndroidHost.VersionName, VersionCode = AndroidHost.VersionCode };
+            return new PackageInfo { VersionName = AndroidHost.VersionName, VersionCode = AndroidHost.VersionCode };
         }
     }
 }
@@ -195,11 +193,7 @@ namespace Android.Content
     [AttributeUsage(AttributeTargets.Class)]
     public class BroadcastReceiverAttribute : Attribute { public string Permission { get; set; } }
 
-    public class DialogClickEventArgs : EventArgs
-    {
-        public DialogClickEventArgs(int which) { Which = which; }
-        public int Which { get; }
-    }
+    public class DialogClickEventArgs : EventArgs { }
 }
 
 namespace Android.App
@@ -247,7 +241,7 @@ namespace Android.App
     public class Service : Context { }
     public abstract class IntentService : Service { }
 
-    public enum PendingIntentFlags { OneShot = 1073741824, UpdateCurrent = 134217728 }
+    public enum PendingIntentFlags { }
 
     public class PendingIntent : Java.Lang.Object
     {
@@ -261,9 +255,6 @@ namespace Android.App
         public string Title { get; private set; }
         public string Text { get; private set; }
         public PendingIntent ContentIntent { get; private set; }
-        public bool Ongoing { get; private set; }
-        public int SmallIcon { get; private set; }
-        public Android.Net.Uri Sound { get; private set; }
 
         public class Builder : Java.Lang.Object
         {
@@ -272,9 +263,9 @@ namespace Android.App
             public Builder SetContentTitle(string title) { n.Title = title; return this; }
             public Builder SetContentText(string text) { n.Text = text; return this; }
             public Builder SetContentIntent(PendingIntent intent) { n.ContentIntent = intent; return this; }
-            public Builder SetOngoing(bool ongoing) { n.Ongoing = ongoing; return this; }
-            public Builder SetSmallIcon(int icon) { n.SmallIcon = icon; return this; }
-            public Builder SetSound(Android.Net.Uri sound) { n.Sound = sound; return this; }
+            public Builder SetOngoing(bool ongoing) => this;
+            public Builder SetSmallIcon(int icon) => this;
+            public Builder SetSound(Android.Net.Uri sound) => this;
             public Notification Build() => n;
         }
     }
@@ -317,7 +308,7 @@ namespace Android.App
                 if (buttons.Count == 0) return;
                 var answer = AndroidHost.Answer(buttons[0].text, buttons.Select(b => b.text).ToArray());
                 var i = buttons.FindIndex(b => b.text == answer);
-                buttons[i].handler?.Invoke(this, new DialogClickEventArgs(-1 - i));
+                buttons[i].handler?.Invoke(this, new DialogClickEventArgs());
             });
         }
 

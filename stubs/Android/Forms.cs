@@ -24,7 +24,6 @@ namespace Xamarin.Forms
 {
     public static class Forms
     {
-        public static bool IsInitialized { get; private set; }
         public static void SetFlags(params string[] flags) => Device.SetFlags(flags);
 
         public static void Init(Android.Content.Context activity, Android.OS.Bundle bundle)
@@ -35,7 +34,6 @@ namespace Xamarin.Forms
             Device.SetFlowDirection(FlowDirection.LeftToRight);
             DependencyService.RegisterSingleton<ISystemResourcesProvider>(new SystemResources());
             DependencyService.RegisterSingleton<IDeserializer>(new PropertiesFile());
-            IsInitialized = true;
         }
     }
 }

@@ -36,7 +36,6 @@ namespace Android.Host
         public static List<string> Output { get; } = new List<string>();
         /// <summary>Exceptions that reached the main loop (on a phone, the app would crash).</summary>
         public static List<Exception> Errors { get; } = new List<Exception>();
-        public static event Action<string> Printed;
         public static Activity CurrentActivity { get { lock (Activities) return Activities.LastOrDefault(); } }
         internal static string ExternalStorage => Path.Combine(DataFolder, "sdcard");
 
@@ -194,7 +193,6 @@ namespace Android.Host
         internal static void OnPrinted(string line)
         {
             lock (Output) Output.Add(line);
-            Printed?.Invoke(line);
         }
     }
 

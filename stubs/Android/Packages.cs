@@ -65,8 +65,7 @@ namespace Gcm.Client
 
     public abstract class GcmServiceBase : Android.App.IntentService
     {
-        protected GcmServiceBase(params string[] senderIds) { SenderIds = senderIds; }
-        public string[] SenderIds { get; }
+        protected GcmServiceBase(params string[] senderIds) { }
 
         internal void Handle(Intent intent)
         {
@@ -97,7 +96,6 @@ namespace WindowsAzure.Messaging
     {
         public string NotificationHubPath { get; set; }
         public string PNSHandle { get; set; }
-        public string RegistrationId { get; set; }
         public IList<string> Tags { get; set; }
     }
 
@@ -115,7 +113,7 @@ namespace WindowsAzure.Messaging
 
         public Registration Register(string pnsHandle, params string[] tags)
         {
-            var r = new Registration { NotificationHubPath = path, PNSHandle = pnsHandle, RegistrationId = Guid.NewGuid().ToString("N"), Tags = tags.ToList() };
+            var r = new Registration { NotificationHubPath = path, PNSHandle = pnsHandle, Tags = tags.ToList() };
             lock (Registrations)
             {
                 Registrations.RemoveAll(x => x.NotificationHubPath == path && x.PNSHandle == pnsHandle);

@@ -31,13 +31,12 @@ namespace Dropbox.Api
         public void Dispose() { }
     }
 
-    public enum OAuthResponseType { Token, Code }
+    public enum OAuthResponseType { Token }
 
     public class OAuth2Response
     {
-        public OAuth2Response(string accessToken, string tokenType, string state) { AccessToken = accessToken; TokenType = tokenType; State = state; }
+        public OAuth2Response(string accessToken, string state) { AccessToken = accessToken; State = state; }
         public string AccessToken { get; }
-        public string TokenType { get; }
         public string State { get; }
     }
 
@@ -45,7 +44,6 @@ namespace Dropbox.Api
     {
         public static Uri GetAuthorizeUri(OAuthResponseType oauthResponseType, string clientId, string redirectUri, string state = null)
         {
-            if (oauthResponseType != OAuthResponseType.Token) throw new NotSupportedException("Only the token flow is kept.");
             if (string.IsNullOrEmpty(clientId)) throw new ArgumentNullException(nameof(clientId));
             var token = Guid.NewGuid().ToString("N");
             return new Uri($"{redirectUri}#access_token={token}&token_type=bearer&state={Uri.EscapeDataString(state ?? "")}");
@@ -57,9 +55,8 @@ namespace Dropbox.Api
             foreach (var kv in redirectedUri.Fragment.TrimStart('#').Split('&').Select(p => p.Split(new[] { '=' }, 2)).Where(kv => kv.Length == 2))
                 f[kv[0]] = Uri.UnescapeDataString(kv[1]);
             if (!f.TryGetValue("access_token", out var token)) throw new ArgumentException("The redirect address holds no access token.");
-            f.TryGetValue("token_type", out var type);
             f.TryGetValue("state", out var state);
-            return new OAuth2Response(token, type, state);
+            return new OAuth2Response(token, state);
         }
     }
 }
@@ -69,16 +66,10 @@ namespace Dropbox.Api.Files
     public class Metadata
     {
         public string Name { get; internal set; }
-        public string PathDisplay { get; internal set; }
         public bool IsFile => this is FileMetadata;
-        public bool IsFolder => this is FolderMetadata;
     }
 
-    public class FileMetadata : Metadata
-    {
-        public DateTime ServerModified { get; internal set; }
-        public ulong Size { get; internal set; }
-    }
+    public class FileMetadata : Metadata { }
 
     public class FolderMetadata : Metadata { }
 
@@ -87,7 +78,7 @@ namespace Dropbox.Api.Files
         public IList<Metadata> Entries { get; internal set; }
     }
 
-    public class DeleteResult { public Metadata Metadata { get; internal set; } }
+    public class DeleteResult { }
 
     public class WriteMode
     {
@@ -97,8 +88,7 @@ namespace Dropbox.Api.Files
     public sealed class DownloadResponse : IDisposable
     {
         readonly byte[] content;
-        internal DownloadResponse(FileMetadata response, byte[] content) { Response = response; this.content = content; }
-        public FileMetadata Response { get; }
+        internal DownloadResponse(byte[] content) { this.content = content; }
         public Task<byte[]> GetContentAsByteArrayAsync() => Task.FromResult(content);
         public void Dispose() { }
     }
@@ -129,19 +119,18 @@ namespace Dropbox.Api.Files
 
         public Task<DownloadResponse> DownloadAsync(string path) => Run(() =>
         {
-            var (display, disk) = Resolve(path, false);
+            var (_, disk) = Resolve(path, false);
             if (Directory.Exists(disk)) throw new DropboxException("path/not_file/");
             if (!File.Exists(disk)) throw new DropboxException("path/not_found/");
-            return new DownloadResponse((FileMetadata)Meta(display, disk), File.ReadAllBytes(disk));
+            return new DownloadResponse(File.ReadAllBytes(disk));
         });
 
         public Task<DeleteResult> DeleteV2Async(string path) => Run(() =>
         {
-            var (display, disk) = Resolve(path, false);
+            var (_, disk) = Resolve(path, false);
             if (!File.Exists(disk) && !Directory.Exists(disk)) throw new DropboxException("path_lookup/not_found/");
-            var meta = Meta(display, disk);
-            if (meta.IsFile) File.Delete(disk); else Directory.Delete(disk, true);
-            return new DeleteResult { Metadata = meta };
+            if (File.Exists(disk)) File.Delete(disk); else Directory.Delete(disk, true);
+            return new DeleteResult();
         });
 
         /// <summary>"/a/b" → ("/a/b", root/a/b); "" or "/" is the root, allowed only where rootOk.</summary>
@@ -158,9 +147,8 @@ namespace Dropbox.Api.Files
         static Metadata Meta(string display, string disk)
         {
             var name = display.Substring(display.LastIndexOf('/') + 1);
-            if (Directory.Exists(disk)) return new FolderMetadata { Name = name, PathDisplay = display };
-            var fi = new FileInfo(disk);
-            return new FileMetadata { Name = name, PathDisplay = display, ServerModified = fi.LastWriteTimeUtc, Size = (ulong)fi.Length };
+            if (Directory.Exists(disk)) return new FolderMetadata { Name = name };
+            return new FileMetadata { Name = name };
         }
 
         static Task<T> Run<T>(Func<T> work)

@@ -34,8 +34,5 @@ namespace FFImageLoading.Svg.Forms
 namespace FFImageLoading.Transformations
 {
     /// <summary>The app imports this namespace; a tint is all it would apply.</summary>
-    public class TintTransformation
-    {
-        public string HexColor { get; set; }
-    }
+    public class TintTransformation { }
 }

@@ -1,5 +1,5 @@
 // Stand-in for the app's backend (the service behind Keys.ServiceUrlInternet, not available here):
-// every action of /work/shared/SERVER-PROTOCOL.md, done for real on the in-memory Store. Mails
+// every action the app sends (the `Keys.Server*` actions), done for real on the in-memory Store. Mails
 // (activation link, new password, exported CSV, contact form) are printed and kept in Mails.
 using System;
 using System.Collections;

@@ -1,5 +1,5 @@
 // Stand-in for the Microsoft.AppCenter packages (+Analytics, +Crashes; not served here): there
-// is no App Center service, so Start only records and prints which services were asked for.
+// is no App Center service, so Start only prints which services were asked for.
 using System;
 using System.Linq;
 
@@ -7,11 +7,8 @@ namespace Microsoft.AppCenter
 {
     public static class AppCenter
     {
-        public static bool Configured { get; private set; }
-
         public static void Start(string appSecret, params Type[] services)
         {
-            Configured = true;
             Console.WriteLine("APPCENTER: start " + string.Join(", ", services.Select(s => s.Name)));
         }
     }

@@ -20,7 +20,6 @@ namespace Plugin.Media.Abstractions
 
     public class StoreCameraMediaOptions : PickMediaOptions
     {
-        public string Directory { get; set; }
         public string Name { get; set; }
         public bool AllowCropping { get; set; }
         public bool? RotateImage { get; set; }
@@ -30,7 +29,6 @@ namespace Plugin.Media.Abstractions
     {
         public MediaFile(string path) { Path = path; }
         public string Path { get; }
-        public Stream GetStream() => File.OpenRead(Path);
         public void Dispose() { }
     }
 
@@ -51,7 +49,7 @@ namespace Plugin.Media
     {
         public static IMedia Current { get; } = new Device();
         /// <summary>Where taken and picked photos are written.</summary>
-        public static string PhotoFolder { get; set; } = Path.GetTempPath();
+        public static string PhotoFolder { get; } = Path.GetTempPath();
         /// <summary>True: the next TakePhotoAsync/PickPhotoAsync returns null (then resets).</summary>
         public static bool Cancel { get; set; }
 
@@ -67,7 +65,7 @@ namespace Plugin.Media
             {
                 var name = string.IsNullOrEmpty(o?.Name) ? $"IMG_{DateTime.Now:yyyyMMdd_HHmmss}.jpg" : o.Name;
                 if (!Path.HasExtension(name)) name += ".jpg";
-                return Photo(Path.Combine(o?.Directory ?? "", name), o?.CompressionQuality ?? 100);
+                return Photo(name, o?.CompressionQuality ?? 100);
             }
 
             public Task<MediaFile> PickPhotoAsync(PickMediaOptions o = null) =>

@@ -11,7 +11,7 @@ using Rg.Plugins.Popup.Services;
 
 namespace Rg.Plugins.Popup.Animations
 {
-    public enum MoveAnimationOptions { Center, Left, Right, Top, Bottom }
+    public enum MoveAnimationOptions { Center }
 
     /// <summary>Animation settings only: the headless host shows popups at once.</summary>
     public class ScaleAnimation
