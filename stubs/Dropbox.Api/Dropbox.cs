@@ -99,27 +99,27 @@ namespace Dropbox.Api.Files
     {
         public Task<ListFolderResult> ListFolderAsync(string path) => Run(() =>
         {
-            var (display, disk) = Resolve(path, true);
+            var disk = Resolve(path, true);
             if (File.Exists(disk)) throw new DropboxException("path/not_folder/");
             if (!Directory.Exists(disk)) throw new DropboxException("path/not_found/");
             var entries = Directory.GetFileSystemEntries(disk).OrderBy(e => e, StringComparer.Ordinal)
-                .Select(e => Meta(display + "/" + Path.GetFileName(e), e)).ToList();
+                .Select(Meta).ToList();
             return new ListFolderResult { Entries = entries };
         });
 
         public Task<FileMetadata> UploadAsync(string path, WriteMode mode = null, Stream body = null) => Run(() =>
         {
             if (body == null) throw new ArgumentNullException(nameof(body));
-            var (display, disk) = Resolve(path, false);
+            var disk = Resolve(path, false);
             if (Directory.Exists(disk) || (File.Exists(disk) && !(mode is WriteMode.Overwrite))) throw new DropboxException("path/conflict/file/");
             Directory.CreateDirectory(Path.GetDirectoryName(disk));
             using (var f = File.Create(disk)) body.CopyTo(f);
-            return (FileMetadata)Meta(display, disk);
+            return (FileMetadata)Meta(disk);
         });
 
         public Task<DownloadResponse> DownloadAsync(string path) => Run(() =>
         {
-            var (_, disk) = Resolve(path, false);
+            var disk = Resolve(path, false);
             if (Directory.Exists(disk)) throw new DropboxException("path/not_file/");
             if (!File.Exists(disk)) throw new DropboxException("path/not_found/");
             return new DownloadResponse(File.ReadAllBytes(disk));
@@ -127,29 +127,25 @@ namespace Dropbox.Api.Files
 
         public Task<DeleteResult> DeleteV2Async(string path) => Run(() =>
         {
-            var (_, disk) = Resolve(path, false);
+            var disk = Resolve(path, false);
             if (!File.Exists(disk) && !Directory.Exists(disk)) throw new DropboxException("path_lookup/not_found/");
             if (File.Exists(disk)) File.Delete(disk); else Directory.Delete(disk, true);
             return new DeleteResult();
         });
 
-        /// <summary>"/a/b" → ("/a/b", root/a/b); "" or "/" is the root, allowed only where rootOk.</summary>
-        static (string display, string disk) Resolve(string path, bool rootOk)
+        /// <summary>"/a/b" → root/a/b; "" or "/" is the root, allowed only where rootOk.</summary>
+        static string Resolve(string path, bool rootOk)
         {
             var parts = (path ?? "").Trim('/').Split('/');
             if (parts.Length == 1 && parts[0] == "")
-                return rootOk ? ("", Directory.CreateDirectory(DropboxClient.StorageFolder).FullName) : throw new DropboxException("path/malformed_path/");
+                return rootOk ? Directory.CreateDirectory(DropboxClient.StorageFolder).FullName : throw new DropboxException("path/malformed_path/");
             if (parts.Any(p => p == "" || p == "." || p == ".." || p.IndexOfAny(Path.GetInvalidFileNameChars()) >= 0))
                 throw new DropboxException("path/malformed_path/");
-            return ("/" + string.Join("/", parts), Path.Combine(new[] { Directory.CreateDirectory(DropboxClient.StorageFolder).FullName }.Concat(parts).ToArray()));
+            return Path.Combine(new[] { Directory.CreateDirectory(DropboxClient.StorageFolder).FullName }.Concat(parts).ToArray());
         }
 
-        static Metadata Meta(string display, string disk)
-        {
-            var name = display.Substring(display.LastIndexOf('/') + 1);
-            if (Directory.Exists(disk)) return new FolderMetadata { Name = name };
-            return new FileMetadata { Name = name };
-        }
+        static Metadata Meta(string disk) =>
+            Directory.Exists(disk) ? new FolderMetadata { Name = Path.GetFileName(disk) } : new FileMetadata { Name = Path.GetFileName(disk) };
 
         static Task<T> Run<T>(Func<T> work)
         {
