@@ -182,7 +182,7 @@ namespace mInventory.Tests
             Assert.Equal(new[] { "Hal", hal.Email, "Ida", ida.Email }, (await run.RowViews()).SelectMany(AppRun.Texts));
 
             await run.Fill(run.Phraze("Enter_FldAcName"), "");
-            Assert.Contains(run.Phraze("FldIsShort"), await Tapped(run, "UpdateIcon"));
+            Assert.Contains(run.Phraze("FldIsEmpty"), await Tapped(run, "UpdateIcon"));
             await run.Fill(run.Phraze("Enter_FldAcName"), "Corner shop");
             Assert.Contains(run.Phraze("Account_Modified"), await Tapped(run, "UpdateIcon"));
             run.Page<AccountsPage>();

@@ -333,10 +333,16 @@ namespace mInventory.Tests
         [Fact]
         public async Task MoveTakesStockFromAnotherInventoryAtOnceOrBuffersItForApproval()
         {
-            var s = NewShop(share: true);
+            var s = NewShop("Main,Back,Side", share: true);
             using (var run = new AppRun())
             {
                 var stock = await OpenStock(run, await Open(run, s.Owner), "Back");
+                // a line of "Main" is dropped when the source becomes "Side"
+                await ChooseMove(run, "Main", "Tea", "1");
+                await run.Tap("Main");
+                await TapRow(run, ((ChooseInventoryPageVM)run.Page<ChooseInventoryPage>().BindingContext).ItemsList.Single(i => i.inv_name == "Side"));
+                await Shows(run, "PlzAddProduct", "Add");
+                await run.Back();
                 await ChooseMove(run, "Main", "Tea", "9");
                 await Shows(run, "QuantityOutOfStock", "Add");
                 await run.Fill(null, "4");

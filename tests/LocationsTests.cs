@@ -168,6 +168,11 @@ namespace mInventory.Tests
                 Assert.Null(Location("House"));
                 Assert.Equal((0, 0), (Location("Kitchen").ParentId, Product("Bolt").LocationId));
                 Assert.Equal(new[] { "Kitchen | d Kitchen | 0" }, await run.Rows());
+
+                await run.TapRow("Kitchen", icon: true);
+                run.Answer(run.Phraze("Yes"));
+                await run.Tap(run.Phraze("DeleteIcon"));
+                Assert.Empty(await run.Rows());
             }
         }
 

@@ -96,6 +96,18 @@ namespace mInventory.Tests
         }
 
         [Fact]
+        public void MassAndVolumeQuantitiesUseTheRealUnitFactors()
+        {
+            var tons = new Models.ProductType { measuring_unit = (int)Models.ProductType.MeasuringUnit.Mass, mass_unit = (int)Models.ProductType.MassUnit.Ton };
+            tons.ComputeProdQuantityMass(1, 2, false, out _);
+            Assert.Equal(2M, tons.quantity);
+            foreach (var (from, to, factor) in new[] { ("KG", "Ton", 0.001), ("Ton", "Pound", 2204.6226), ("Pound", "Ton", 0.00045359) })
+                Assert.Equal(factor, (double)Models.ProductType.GetConvFactorMass(Enum.Parse<Models.ProductType.MassUnit>(from), Enum.Parse<Models.ProductType.MassUnit>(to)), 4);
+            foreach (var (from, to, factor) in new[] { ("Ft3", "Galons", 7.4805), ("Galons", "Ft3", 0.1337) })
+                Assert.Equal(factor, (double)Models.ProductType.GetConvFactorVol(Enum.Parse<Models.ProductType.VolumeUnit>(from), Enum.Parse<Models.ProductType.VolumeUnit>(to)), 4);
+        }
+
+        [Fact]
         public async Task PhotoViewShowsStoredPhotosAndSurvivesARestart()
         {
             NewProduct("Bolt");
@@ -218,6 +230,12 @@ namespace mInventory.Tests
                 Assert.Equal(new[] { "Bolt | details of Bolt | 3" }, await run.Rows());
                 Assert.Empty(Directory.GetFiles(Images(run)));
                 Assert.Empty(Rows(run));
+
+                // once another device removed the last product, a refresh empties the list
+                lock (AppRun.Backend.Data) AppRun.Backend.Data.Stock.RemoveAll(s => s.ProductId == Product("Bolt").Id);
+                AppRun.Call(new { Action = "DeleteProduct", PrID = Product("Bolt").Id, ActionOwner = owner, AccountID = account });
+                await run.Tap(run.Phraze("Refresh"));
+                Assert.Empty(await run.Rows());
             }
         }
 

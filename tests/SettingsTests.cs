@@ -230,6 +230,40 @@ namespace mInventory.Tests
         }
 
         [Fact]
+        public async Task ARequestRunsAloneAndTimesOutAfterItsWholeTime()
+        {
+            var silent = new TcpListener(IPAddress.Loopback, 0);   // takes the connection and never answers
+            silent.Start();
+            var (url, seconds) = (Keys.ServiceUrlInternetDebug, Keys.ServerSecoundsTimeout);
+            var user = AppRun.NewUser();
+            using (var run = new AppRun())
+                try
+                {
+                    Keys.ServiceUrlInternetDebug = $"http://127.0.0.1:{((IPEndPoint)silent.LocalEndpoint).Port}/";
+                    Keys.ServerSecoundsTimeout = 4;
+                    var login = new UserInfoObject { Email = user.Email, Password = user.Password, Action = Keys.ServerUserLoginKey };
+                    object reply = null;
+                    bool dropped = true;
+                    DateTime sent = default;
+                    int mark = run.OutputMark();
+                    await run.Ui(() =>
+                    {
+                        run.App.Server.SendServerRequest(() => { }, (m, o) =>
+                        {
+                            reply = o;
+                            sent = DateTime.Now;
+                            run.App.Server.SendServerRequest(() => { }, (m2, o2) => { }, m2 => { }, login, false, null, true);
+                        }, m => { }, login, true, "User");
+                        run.App.Server.SendServerRequest(() => { }, (m, o) => dropped = false, m => { }, login);
+                    });
+                    await AppRun.WaitFor(() => run.OutputSince(mark).Contains("Operation timed out!"), 15);
+                    Assert.True(DateTime.Now - sent > TimeSpan.FromSeconds(3.5), $"timed out after {DateTime.Now - sent}");
+                    Assert.Equal((true, user.Email), (dropped, ((ReturnedUserObject)reply).data.usr_email));
+                }
+                finally { (Keys.ServiceUrlInternetDebug, Keys.ServerSecoundsTimeout) = (url, seconds); silent.Stop(); }
+        }
+
+        [Fact]
         public async Task ConnectionTestShowsTheDebugReplyAndTriesTheNormalPath()
         {
             using (var run = new AppRun())

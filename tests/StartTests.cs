@@ -18,6 +18,8 @@ namespace mInventory.Tests
                 Assert.Contains("PAGE LoginRegPage", run.OutputSince(0));
                 Assert.Equal(run.App.GetPhraze("PageLoginRegTitle"), welcome.Title);
                 Assert.IsType<Droid.MainActivity>(AndroidHost.CurrentActivity);
+                // a server certificate that fails the platform's checks is refused
+                Assert.False(System.Net.ServicePointManager.ServerCertificateValidationCallback(null, null, null, System.Net.Security.SslPolicyErrors.RemoteCertificateChainErrors));
 
                 await run.Do(() => run.App.OnLogin(new User { usr_id = 7, usr_name = "Ann", usr_email = "ann@example.com" }));
                 run.Page<AccountsDisplayPage>();
@@ -36,7 +38,10 @@ namespace mInventory.Tests
             using (var run = new AppRun())
             {
                 var activity = AndroidHost.CurrentActivity;
+                // a push that fails (the page is already shown) leaves later pushes working
+                await Assert.ThrowsAsync<System.InvalidOperationException>(() => run.Ui(() => NavHelper.PushAsync(run.Top)).Unwrap());
                 await run.Do(() => NavHelper.PushAsync(new LoginPage()));
+                run.Page<LoginPage>();
                 await run.Do(() => activity.OnBackPressed());
                 run.Page<LoginRegPage>();
 

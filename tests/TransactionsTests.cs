@@ -71,6 +71,10 @@ namespace mInventory.Tests
                 string day = trs[0].Date.ToString("d");
                 Assert.Equal(new[] { $"4 Bolt From Store To Van By Tina On {day}", $"10 Bolt To Store By Tina On {day}" }, vm.ItemsList.Select(t => t.CellText));
 
+                lock (AppRun.Backend.Data) AppRun.Backend.Data.Transactions.RemoveAll(t => t.AccountId == shop.Ac);
+                await run.Tap(run.Phraze("Refresh"));
+                Assert.Empty(vm.ItemsList);
+
                 await run.Back();
                 Assert.True(((MasterDetailPage)run.App.MainPage).IsPresented);
             }
@@ -157,6 +161,8 @@ namespace mInventory.Tests
                 await run.Tap(run.Phraze("Ph_Products"), run.Menu);
                 await run.Tap(run.Phraze("Locations"));
                 await Toolbar(run, "Search");   // nothing to search yet
+                Assert.Empty(Results(run));
+                await run.Do(() => Android.Host.AndroidHost.CurrentActivity.OnBackPressed());
                 run.Page<LocationsPage>();
                 shop.Location("Shed");
                 shop.Location("Shelf", shop.Loc("Shed"));

@@ -114,7 +114,7 @@ namespace mInventory
         public void LoadItems(bool fromServer)
         {
             // A new loader is built on every call, so each load attaches parseResult to a fresh
-            // instance and earlier loaders keep their own handler.
+            // instance; parseResult reads the loader that raised it.
             _ItemsLoader = new AccountsLoader(this.rm);
             _ItemsLoader.ParsedResultHandler += parseResult;
             _ItemsLoader.LoadItems(fromServer);
@@ -127,9 +127,10 @@ namespace mInventory
         /// <param name="e"></param>
         private async void parseResult(object sender, EventArgs e)
         {
+            AccountsLoader loader = (AccountsLoader)sender;
             // A non-null list replaces the whole collection and ends here; the welcome alert is
             // shown only when the loader returns no list.
-            if (_ItemsLoader.ItemsList != null) { this.ItemsList = _ItemsLoader.ItemsList; return; }
+            if (loader.ItemsList != null) { this.ItemsList = loader.ItemsList; return; }
             this.ItemsList.Clear();
 
             // The flag is a plain field with no setter or notification, so it must be set before

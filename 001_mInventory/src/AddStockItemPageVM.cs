@@ -313,13 +313,14 @@ namespace mInventory
 
 
         /// <summary>
-        /// The product is cleared first because a product picked from the account list would no
-        /// longer match a source site's stock.
+        /// The product and stock line are cleared first because a product picked from the account
+        /// list or an earlier source's stock would no longer match the new source site.
         /// </summary>
         private async void FromInv_Handle_Tapped()
         {
             //empty product link
             SelectedProduct = null;
+            SelectedStockProduct = null;
             toModifyProductName = MyApp.GetPhraze("TxtChooseProduct");
 
 

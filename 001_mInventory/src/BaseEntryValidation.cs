@@ -19,7 +19,7 @@ namespace mInventory
             string inputTxt = txt?.Trim();
 
             //  Check is empty
-            if(inputTxt == null)
+            if(string.IsNullOrEmpty(inputTxt))
             {
                 MyMessages.Add(MyApp.GetPhraze("FldIsEmpty"));
                 return MyMessages;

@@ -19,8 +19,9 @@ namespace mInventory
 
 			switch (reason)
 			{
-				// Only an explicit null shows the form icon.
+				// The plain contact form (no reason) shows the form icon.
 				case null:
+				case "":
 					title = "";
 					_pageHeader.SetIconForm();
 					break;

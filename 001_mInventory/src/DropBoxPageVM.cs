@@ -83,10 +83,16 @@ namespace mInventory
             {
                 return new Command(async () =>
                 {
-                    // This command has no catch, so an exception from OnRestore leaves
-                    // IsBusyCritical set to true.
+                    // As in the backup, any failure is shown and still clears the busy state.
                     IsBusyCritical = true;
-                    await OnRestore();
+                    try
+                    {
+                        await OnRestore();
+                    }
+                    catch (Exception ex)
+                    {
+                        await NavHelper.DisplayAlert("Exception!", ex.Message, "Ok");
+                    }
                     IsBusyCritical = false;
                 });
             }

@@ -32,6 +32,7 @@ namespace mInventory
                     // Copies the whole JPEG stream into memory so its bytes can be returned as one
                     // array.
                     imgStream.CopyTo(memory);
+                    imgStream.Dispose();
                     arr = memory.ToArray();
                 }
                 return arr;

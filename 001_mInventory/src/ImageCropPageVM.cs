@@ -58,7 +58,7 @@ namespace mInventory
             byte[] _result = await ((ImageCropPage)CropperView).GetBytesFromImag();
 
 
-            if (EventCropSuccess!=null)
+            if (_result != null && EventCropSuccess!=null)
             EventCropSuccess(_result, EventArgs.Empty);
 
         }

@@ -133,8 +133,8 @@ namespace mInventory
         public void LoadItems(bool fromServer)
         {
 
-            // A new loader is made on every call, and parseResult reads the latest one, so a
-            // slower earlier load can be read from the wrong loader.
+            // A new loader is made on every call, and parseResult reads the loader that raised
+            // it, so a slower earlier load shows its own list.
             _ItemsLoader = new InventoriesLoader();
             _ItemsLoader.ParsedResultHandler += parseResult;
             _ItemsLoader.LoadItems(fromServer);
@@ -149,8 +149,9 @@ namespace mInventory
         // ========================================================================
         private void parseResult(object sender, EventArgs e)
         {
+            InventoriesLoader loader = (InventoriesLoader)sender;
 
-            if (_ItemsLoader.ItemsList != null)
+            if (loader.ItemsList != null)
             {
 
 
@@ -163,27 +164,27 @@ namespace mInventory
                 {
                     case "NameASC":
                         ItemsList = new ObservableCollection<Inventory>
-                           (_ItemsLoader.ItemsList.OrderBy(x => x.inv_name).ToList());
+                           (loader.ItemsList.OrderBy(x => x.inv_name).ToList());
                         break;
 
                     case "NameDESC":
                         ItemsList = new ObservableCollection<Inventory>
-                            (_ItemsLoader.ItemsList.OrderByDescending(x => x.inv_name).ToList());
+                            (loader.ItemsList.OrderByDescending(x => x.inv_name).ToList());
                         break;
 
 
                     case "DateASC":
                         ItemsList = new ObservableCollection<Inventory>
-                            (_ItemsLoader.ItemsList.OrderBy(x => x.inv_creation_date).ToList());
+                            (loader.ItemsList.OrderBy(x => x.inv_creation_date).ToList());
                         break;
 
                     case "DateDESC":
                         ItemsList = new ObservableCollection<Inventory>
-                            (_ItemsLoader.ItemsList.OrderByDescending(x => x.inv_creation_date).ToList());
+                            (loader.ItemsList.OrderByDescending(x => x.inv_creation_date).ToList());
                         break;
 
                     default:
-                        ItemsList = _ItemsLoader.ItemsList;
+                        ItemsList = loader.ItemsList;
                         break;
                 }
 

@@ -107,6 +107,8 @@ namespace mInventory
             try
             {
                 var exist_image = connection.QueryAsync<LocalImage>("UPDATE LocalImage SET Path = ? WHERE Name = ?", newPath, key);
+                // Waits for the update, so a failed query returns false.
+                exist_image.Wait();
             }
             catch (Exception e)
             {

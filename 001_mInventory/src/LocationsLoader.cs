@@ -67,11 +67,12 @@ namespace mInventory
                 return;
             }
 
-            // An account with no locations clears the cache. ItemsList keeps its old contents and
-            // the handler still fires.
+            // An account with no locations clears the cache and empties ItemsList; the handler
+            // still fires.
             if (data.message == "No_Locations_ForAccount")
             {
                 MyApp.Locations = null;
+                ItemsList = new ObservableCollection<Location>();
             }
             else
             {

@@ -97,25 +97,26 @@ namespace mInventory
         {
             _Loader = new LocationsLoader();
 
-            // A fresh loader is created per load, so a handler from an earlier load stays on the
-            // old loader and is not fired again.
+            // A fresh loader is created per load; parseResult reads the loader that raised it, so
+            // a late reply shows its own list.
             _Loader.ParsedResultHandler += parseResult;
 
             _Loader.LoadItems(fromServer);
         }
         
         private void parseResult(object sender, EventArgs e){
+            LocationsLoader loader = (LocationsLoader)sender;
             // A null result leaves the current lists untouched.
-            if(_Loader.ItemsList != null)
+            if(loader.ItemsList != null)
             {
                 ObservableCollection<Location> loadlocations; // initial load List for handling
                 // Unless viewFullList is set, only top-level locations (parent id 0) are shown.
                 if(viewFullList)
-                    loadlocations = _Loader.ItemsList;
+                    loadlocations = loader.ItemsList;
                 else
-                    loadlocations = new ObservableCollection<Location>(_Loader.ItemsList.Where(l => l.loc_parent_id == 0)); // only the locations without a parent
+                    loadlocations = new ObservableCollection<Location>(loader.ItemsList.Where(l => l.loc_parent_id == 0)); // only the locations without a parent
                 
-                FullItemsList = _Loader.ItemsList; // ON SEARCH, would be using FULL ITEM LIST
+                FullItemsList = loader.ItemsList; // ON SEARCH, would be using FULL ITEM LIST
 
                 // An unknown or empty sort option keeps the loader's order, and ItemsList then
                 // shares the filtered collection without copying it.

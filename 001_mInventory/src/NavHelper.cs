@@ -67,13 +67,15 @@ namespace mInventory
         /// </summary>
         public static async Task PushAsync(Page page, bool replaceDetail = false)
         {
-            // If the awaited push throws, this flag stays true and every later push is ignored.
+            // The flag is cleared in finally, so a push that throws does not block later pushes.
             if(isRunning)
                 return;
 
 
             isRunning = true;
 
+            try
+            {
             // If a current page is MasterDetail then load new page into the Detail navigation
             if (CurrentPage is MasterDetailPage MasterPage)
                 {
@@ -96,8 +98,11 @@ namespace mInventory
             {
                     await Navigation.PushAsync(page);
                 }
-
-            isRunning = false;
+            }
+            finally
+            {
+                isRunning = false;
+            }
         }
 
         public static void PresentMaster(object sender) {
@@ -132,7 +137,7 @@ namespace mInventory
             if (Navigation.NavigationStack.Count == 0) {
                 var currMasterPage = Xamarin.Forms.Application.Current.MainPage;
                 if (currMasterPage is MasterDetailPage cMasterPage ) 
-                    ctn_pg = (ContentPage) ((NavigationPage) cMasterPage.Detail).CurrentPage;
+                    ctn_pg = (cMasterPage.Detail as NavigationPage)?.CurrentPage as ContentPage;
                 else 
                     ctn_pg = CurrentPage as ContentPage;
             }

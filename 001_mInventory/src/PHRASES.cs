@@ -210,7 +210,7 @@ namespace mInventory
             LangDictionary.Add("GenericError", "Error [[Var1]]: Please contact admin.");
 
             //UI Validators
-            LangDictionary.Add("Please_Valid_Email", "Field is empty!");
+            LangDictionary.Add("Please_Valid_Email", "Please enter valid email");
             LangDictionary.Add("Field_Is_Empty", "Field is empty!");
             LangDictionary.Add("FL_Min_Length", "Field length is less than 3!");
             LangDictionary.Add("FL_PersonNamePolicy", "Only alphabets and spaces are allowed in person name");

@@ -68,11 +68,12 @@ namespace mInventory
                 return;
             }
 
-            // An account with no products clears the cache to null. ItemsList keeps its old
-            // contents, and the handler below still fires.
+            // An account with no products clears the cache to null and empties ItemsList; the
+            // handler below still fires.
             if (data.message == "No_Products_ForAccount")
             {
                 MyApp.Products = null;
+                ItemsList = new ObservableCollection<Product>();
             }
             else
             {

@@ -88,8 +88,8 @@ namespace mInventory
 
 		public void LoadItems(bool fromServer, [CallerMemberName] string propertyName = null)
 		{
-			// A new loader is made on each call and parseResult reads _ItemsLoader, so a result
-			// always comes from the latest loader.
+			// A new loader is made on each call and parseResult reads the loader that raised it, so
+			// a late reply shows its own list.
 			_ItemsLoader = new ProductsLoader();
 			_ItemsLoader.ParsedResultHandler += parseResult;
 			_ItemsLoader.LoadItems(fromServer);
@@ -97,26 +97,27 @@ namespace mInventory
 
 		void parseResult(object sender, EventArgs e)
 		{
-			if (_ItemsLoader.ItemsList != null)
+			ProductsLoader loader = (ProductsLoader)sender;
+			if (loader.ItemsList != null)
 			{
 				// An unknown sort option keeps the loader's order and reuses its collection
 				// instead of copying it.
 				switch (MyApp.AppP.ProductsListSortOption)
 				{
 					case "NameASC":
-						ItemsList = new ObservableCollection<Product>(_ItemsLoader.ItemsList.OrderBy(x => x.pr_name).ToList<Product>());
+						ItemsList = new ObservableCollection<Product>(loader.ItemsList.OrderBy(x => x.pr_name).ToList<Product>());
 						break;
 					case "NameDESC":
-						ItemsList = new ObservableCollection<Product>(_ItemsLoader.ItemsList.OrderByDescending(x => x.pr_name).ToList<Product>());
+						ItemsList = new ObservableCollection<Product>(loader.ItemsList.OrderByDescending(x => x.pr_name).ToList<Product>());
 						break;
 					case "DateASC":
-						ItemsList = new ObservableCollection<Product>(_ItemsLoader.ItemsList.OrderBy(x => x.pr_creation_date).ToList<Product>());
+						ItemsList = new ObservableCollection<Product>(loader.ItemsList.OrderBy(x => x.pr_creation_date).ToList<Product>());
 						break;
 					case "DateDESC":
-						ItemsList = new ObservableCollection<Product>(_ItemsLoader.ItemsList.OrderByDescending(x => x.pr_creation_date).ToList<Product>());
+						ItemsList = new ObservableCollection<Product>(loader.ItemsList.OrderByDescending(x => x.pr_creation_date).ToList<Product>());
 						break;
 					default:
-						ItemsList = _ItemsLoader.ItemsList;
+						ItemsList = loader.ItemsList;
 						break;
 				}
 			}

@@ -414,11 +414,11 @@ namespace mInventory
 
 		async void SetSearchFilter()
 		{
-			SearchFilter = await NavHelper.DisplayActionSheet(MyApp.GetPhraze("Txt_SearchBy"), MyApp.GetPhraze("Cancel"), null, SearchListFilters);
-			// Compares with the literal "Cancel", not the localized phrase, and dismissing the
-			// sheet may return null; either way SearchFilter keeps the new value.
-			if (SearchFilter != "Cancel")
+			string filter = await NavHelper.DisplayActionSheet(MyApp.GetPhraze("Txt_SearchBy"), MyApp.GetPhraze("Cancel"), null, SearchListFilters);
+			// Cancel or dismissing the sheet (null) keeps the chosen filter.
+			if (filter != null && filter != MyApp.GetPhraze("Cancel"))
 			{
+				SearchFilter = filter;
 				SearchByTxt = SearchFilter;
 			}
 		}

@@ -107,6 +107,7 @@ namespace mInventory
 		{
 			MyApp.ResetJsonObjDeserializedHandler();
 			isConnectionError = false;
+			_responseJson = "";
 			string Result = "";
             string json_obj = JsonConvert.SerializeObject(obj);
 

@@ -23,6 +23,7 @@ namespace mInventory
 
 		Action<string, object> _SuccessCallBack;
 		Action<string> _CallBackFail;
+		Action _TimoutCallBack;
 
 		bool isDeserializeNeeded;
 		string deserializeClass;
@@ -78,11 +79,15 @@ namespace mInventory
 			return response;
 		}
         /// <summary>
-        /// Callbacks and payload are stored in fields, so a new request replaces those of any
-        /// earlier one, and retry resends the last payload.
+        /// Callbacks and payload are stored in fields, so a new request replaces those of the
+        /// finished one, and retry resends the last payload. A request sent while one is running is
+        /// dropped and leaves the running one's callbacks in place.
         /// </summary>
         public void SendServerRequest(Action _callbTimout, Action<string, object> _callbResponse, Action <string> _callbResponseFail, object _sentObject, bool deSerialize = false, string _sentObjType = null, bool isDebug = false )
         {
+            if (isRunningServerCall)
+                return;
+            _TimoutCallBack = _callbTimout;
             _SuccessCallBack = _callbResponse;
             _CallBackFail = _callbResponseFail;
             isDeserializeNeeded = deSerialize;
@@ -174,6 +179,7 @@ namespace mInventory
 		public async void OnTimerTimout()
 		{
 			isTimedOut = true;
+			_TimoutCallBack?.Invoke();
 			await NavHelper.DisplayAlert(MyApp.GetPhraze("ConError"), "Operation timed out!", MyApp.GetPhraze("Ok"));
 			isRunningServerCall = false;
 			DisplayRetryButton();
@@ -223,6 +229,7 @@ namespace mInventory
 			}catch (Exception eep)
 			{
                 _ = eep;
+                DeactivateActivityIndicator();
                 await NavHelper.DisplayAlert(MyApp.GetPhraze("LoError"), MyApp.GetPhraze("LogicalErrUnkown"), MyApp.GetPhraze("Ok"));
 				return;
 			}

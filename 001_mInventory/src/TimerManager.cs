@@ -11,6 +11,7 @@ namespace mInventory
 		bool isTimerRunning;
 		int counter;
 		int timout_sec;
+		int timerNumber;
 		Action TimedOutCallBack;
 
 		public TimerManager()
@@ -19,8 +20,8 @@ namespace mInventory
 
 		public void StartTimout(int secounds, Action callback)
 		{
-			// Restarting resets the count; the old Device timer stops at its next tick, since it
-			// reads the same flag.
+			// Restarting resets the count; an earlier Device timer stops at its next tick, since
+			// only the timer of the latest start counts.
 			if (isTimerRunning)
 				StopTimer();
 
@@ -28,7 +29,8 @@ namespace mInventory
 			counter = 0;
 			TimedOutCallBack = callback;
 			isTimerRunning = true;
-			Device.StartTimer(TimeSpan.FromSeconds(1), TimerTick);
+			int number = ++timerNumber;
+			Device.StartTimer(TimeSpan.FromSeconds(1), () => number == timerNumber && TimerTick());
 		}
 
 		public void StopTimer()

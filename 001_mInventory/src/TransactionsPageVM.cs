@@ -138,10 +138,11 @@ namespace mInventory
                 BaseTRReturnObject result = e as BaseTRReturnObject;
 
                 if (result == null) { return; }
-                // This server message clears the cache but leaves the current ItemsList as it was.
+                // This server message clears the cache and empties the shown list.
                 if (result.message == "No_Transactions_ForAccount")
                 {
                     MyApp.Transactions = null;
+                    ItemsList = new ObservableCollection<Transaction>();
                     return;
                 }
                 // The cache and the displayed list are built from the same reply so a later

@@ -52,10 +52,10 @@ namespace mInventory.Droid
 
             RegisterWithGCM();
 
-            // this is to enable asmx web services with self signed cerficates
+            // only certificates that pass the platform's checks are accepted
             System.Net.ServicePointManager.ServerCertificateValidationCallback += delegate (object sender1, System.Security.Cryptography.X509Certificates.X509Certificate cert, System.Security.Cryptography.X509Certificates.X509Chain chain, System.Net.Security.SslPolicyErrors sslPolicyErrors)
             {
-                return true;
+                return sslPolicyErrors == System.Net.Security.SslPolicyErrors.None;
             };
         }
 

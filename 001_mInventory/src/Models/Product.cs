@@ -244,8 +244,8 @@ namespace mInventory.Models
         }
 
         /// <summary>
-        /// Returns the factor from one mass unit to another. Pieces and same-unit pairs give 1.
-        /// Note that Ton here means 2000 lb in some branches, not 1000 kg.
+        /// Returns the factor from one mass unit to another; a Ton is 1000 kg. Pieces and same-unit
+        /// pairs give 1.
         /// </summary>
         public static decimal GetConvFactorMass(MassUnit fromUnit, MassUnit toUnit)
         {
@@ -262,7 +262,7 @@ namespace mInventory.Models
                         case MassUnit.KG:
                             break;
                         case MassUnit.Ton:
-                            result = 1000M;
+                            result = 1 / 1000M;
                             break;
                         case MassUnit.Pound:
                             result = 1 / 0.45359237M;
@@ -275,12 +275,12 @@ namespace mInventory.Models
                         case MassUnit.Unit:
                             break;
                         case MassUnit.KG:
-                            result = 1 / 1000M;
+                            result = 1000M;
                             break;
                         case MassUnit.Ton:
                             break;
                         case MassUnit.Pound:
-                            result = 2000M / 0.45359237M;
+                            result = 1000M / 0.45359237M;
                             break;
                     }
                     break;
@@ -293,7 +293,7 @@ namespace mInventory.Models
                             result = 0.45359237M;
                             break;
                         case MassUnit.Ton:
-                            result = 2000 * 0.45359237M;
+                            result = 0.45359237M / 1000M;
                             break;
                         case MassUnit.Pound:
                             break;
@@ -352,7 +352,7 @@ namespace mInventory.Models
                             result = 1/264.17205222134463M;
                             break;
                         case VolumeUnit.Ft3:
-                            result = 1 / 8M;
+                            result = 1 / 7.480519480519481M;
                             break;
                     }
                     break;
@@ -407,7 +407,7 @@ namespace mInventory.Models
                             result = 28.316846592000004M;
                             break;
                         case VolumeUnit.Galons:
-                            result = 8M;
+                            result = 7.480519480519481M;
                             break;
                         case VolumeUnit.FlOz:
                             result = 957.5065304954907M;
