@@ -17,8 +17,7 @@ namespace mInventory.Droid
         {
             // This folder is relative to the external storage root.
             string dir_path = "ItemsApp/ItemsImages";
-            var pudPicturesPath = (Android.OS.Environment.GetExternalStoragePublicDirectory(Android.OS.Environment.DirectoryPictures)).Path;
-            var ext_path = (string)(Java.Lang.Object)Android.OS.Environment.ExternalStorageDirectory;
+            var ext_path = (string)Android.OS.Environment.ExternalStorageDirectory;
             string final_path = System.IO.Path.Combine(ext_path, dir_path);
             var dirExists = System.IO.Directory.Exists(final_path);
             if (!dirExists)

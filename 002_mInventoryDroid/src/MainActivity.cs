@@ -36,7 +36,7 @@ namespace mInventory.Droid
            
             App.DisplayScreenWidth = (double)this.Resources.DisplayMetrics.WidthPixels / this.Resources.DisplayMetrics.Density; //returns screen width in DP
             App.DisplayScreenHeight = (double)this.Resources.DisplayMetrics.HeightPixels / this.Resources.DisplayMetrics.Density;//returns screen height in DP
-            App.DisplayScaleFactor = (double)this.Resources.DisplayMetrics.Density;
+            App.DisplayScaleFactor = this.Resources.DisplayMetrics.Density;
 
             Forms.SetFlags(new string[] { "FastRenderers_Experimental" });          
             Forms.Init(this, bundle);
@@ -81,7 +81,7 @@ namespace mInventory.Droid
                 GcmClient.CheckDevice(this);
                 GcmClient.CheckManifest(this);
                 // Register for push notifications
-                GcmClient.Register(this, "YOUR_GCM_SENDER_ID");
+                GcmClient.Register(this, Constants.SenderID);
                 return;
             }
             catch (Exception exc)
@@ -128,8 +128,7 @@ namespace mInventory.Droid
             {
                 await System.Threading.Tasks.Task.Run(() =>
                 {
-                    var _registration = Hub.Register(DeviceGCM_ID, tags.ToArray());
-                    return;
+                    Hub.Register(DeviceGCM_ID, tags.ToArray());
                 });
             }
             catch (Exception ex)

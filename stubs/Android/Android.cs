@@ -107,10 +107,7 @@ namespace Android.OS
     /// <summary>External storage is the folder "sdcard" of the run's data folder.</summary>
     public static class Environment
     {
-        public static readonly string DirectoryPictures = "Pictures";
         public static Java.IO.File ExternalStorageDirectory => new Java.IO.File(AndroidHost.ExternalStorage);
-        public static Java.IO.File GetExternalStoragePublicDirectory(string type) =>
-            new Java.IO.File(Path.Combine(AndroidHost.ExternalStorage, type));
     }
 }
 
