@@ -57,5 +57,8 @@ namespace mInventory.Models
         public int user_id { get; set; }
         public string pr_notes { get; set; }
         public bool active { get; set; }
+        [SQLite.Ignore]
+        [Newtonsoft.Json.JsonIgnore]
+        public string searTitle { get; set; }
     }
 }

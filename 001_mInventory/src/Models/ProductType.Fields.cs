@@ -22,11 +22,4 @@ namespace mInventory.Models
         [JsonIgnore]
         public string searTitle { get; set; }
     }
-
-    public partial class Transaction
-    {
-        [SQLite.Ignore]
-        [JsonIgnore]
-        public string searTitle { get; set; }
-    }
 }
