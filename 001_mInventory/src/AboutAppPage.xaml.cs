@@ -1,16 +1,18 @@
+using Xamarin.Forms;
+
 namespace mInventory {
-    public partial class AboutAppPage : mInventory.BasePage {
+    public partial class AboutAppPage : BasePage {
         
-        private mInventory.AboutAppPageVM binded;
+        private AboutAppPageVM binded;
         
         public AboutAppPage() {
-            this.binded = base.BindingContext as mInventory.AboutAppPageVM;
-            this.InitializeComponent();
+            binded = BindingContext as AboutAppPageVM;
+            InitializeComponent();
         }
         
-        private void Handle_OnChanged(object sender, global::Xamarin.Forms.ToggledEventArgs e) {
-            global::Xamarin.Forms.SwitchCell cell = sender as global::Xamarin.Forms.SwitchCell;
-            this.binded.OnVerboseSwitchChanged(cell.On);
+        private void Handle_OnChanged(object sender, ToggledEventArgs e) {
+            SwitchCell cell = sender as SwitchCell;
+            binded.OnVerboseSwitchChanged(cell.On);
         }
     }
 }

@@ -4,8 +4,7 @@ using Xamarin.Forms;
 
 namespace mInventory
 {
-	public class
-	AddInvConv : IValueConverter
+	public class AddInvConv : IValueConverter
 	{
 		/// <summary>
 		/// The value is the offline flag. The parameter "opacity" returns an opacity; any other

@@ -4,11 +4,9 @@ using Xamarin.Forms;
 
 namespace mInventory
 {
-	public class
-	BasePage : ContentPage
+	public class BasePage : ContentPage
 	{
-		public
-		BasePage()
+		public BasePage()
 		{
 			// Set before the view model is built, so the page is already current while its
 			// constructor runs.

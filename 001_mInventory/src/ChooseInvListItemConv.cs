@@ -7,8 +7,7 @@ namespace mInventory
 	/// <summary>
 	/// Disables the row of the inventory that is already selected, so it cannot be picked again.
 	/// </summary>
-	public class
-	ChooseInvListItemConv : IValueConverter
+	public class ChooseInvListItemConv : IValueConverter
 	{
 		private RulesManager _rules = new RulesManager();
 
@@ -28,7 +27,7 @@ namespace mInventory
 
 				if (Int32.TryParse(label.Text, out selectedInvId))
 				{
-					result = invId == selectedInvId ? !true : !false;
+					result = invId != selectedInvId;
 				}
 			}
 

@@ -23,7 +23,7 @@ namespace mInventory
 
             _pageFooter.SetBackButton(() =>
             {
-                MessagingCenter.Send((object) this, "PresentMaster");
+                MessagingCenter.Send<object>(this, "PresentMaster");
             });
             // The add action is wired only when the rules allow adding products; otherwise the
             // footer gets no add handler.

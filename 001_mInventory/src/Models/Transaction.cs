@@ -7,6 +7,7 @@ using System.CodeDom;
 using Plugin.Share;
 using Plugin.Share.Abstractions;
 using SQLite;
+using Newtonsoft.Json;
 
 namespace mInventory.Models
 {
@@ -58,7 +59,7 @@ namespace mInventory.Models
         public string pr_notes { get; set; }
         public bool active { get; set; }
         [SQLite.Ignore]
-        [Newtonsoft.Json.JsonIgnore]
+        [JsonIgnore]
         public string searTitle { get; set; }
     }
 }
