@@ -77,8 +77,7 @@ namespace mInventory
                 toModifyAc = accountsVM.toModifyItem;
                 // The users are copied into a new collection, so changes to the shown list do not
                 // alter the account's array.
-                ObservableCollection<User> toexportUser = new ObservableCollection<User>(toModifyAc.ac_users);
-                UsersItemsList = toexportUser;
+                UsersItemsList = new ObservableCollection<User>(toModifyAc.ac_users);
 
                 //If item is being upodated, sharing is allowed.
                 isVisibleUsers = true;

@@ -99,8 +99,7 @@ namespace mInventory
                 // null array keeps it hidden.
                 if(_inv.inv_users !=null && _inv.inv_users.Length != 0)
                 {
-                    ObservableCollection<User> toexportUser = new ObservableCollection<User>(_inv.inv_users);
-                    UsersItemsList = toexportUser;
+                    UsersItemsList = new ObservableCollection<User>(_inv.inv_users);
                     isVisibleUsers = true;
                 }
             }

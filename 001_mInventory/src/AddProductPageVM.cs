@@ -460,7 +460,6 @@ namespace mInventory
         {
             // The sender is expected to be the cropped image as a byte array.
             byte[] _imagebytes = sender as byte[];
-            ImageSource _imagesource = ImageSource.FromStream(() => new System.IO.MemoryStream(_imagebytes));
 
             // The crop is saved under the same PhotoName, then handled as a replacement so the old
             // file and the table row are updated.

@@ -539,8 +539,7 @@ namespace mInventory
                 return null;
             }
             // Array.Find returns the first match, or null when no product has this pr_id.
-            var foundProd = Array.Find(Products, e => e.pr_id == id);
-            return foundProd;
+            return Array.Find(Products, e => e.pr_id == id);
         }
         /// <summary> Returns a location from the array by ID </summary>
         /// <param name="id">The ID of the location to return</param>
@@ -551,8 +550,7 @@ namespace mInventory
             {
                 return null;
             }
-            var foundLoc = Array.Find(Locations, e => e.id == id);
-            return foundLoc;
+            return Array.Find(Locations, e => e.id == id);
         }
 
         /// <summary> Compares apps build with db_apps_version </summary>

@@ -306,7 +306,6 @@ namespace mInventory
 
 
                 await SetStatusMessage(msg + "Uploading image..");
-                var _data = ReadFileContent(_imgPath);
 
                 // The upload targets localFile.AccountName, while listing and deleting use
                 // subFolder from the selected account.

@@ -66,14 +66,10 @@ namespace mInventory
         }
 
 
-        /// <summary>
-        /// The binding context read here is not used afterwards.
-        /// </summary>
         public async void onInitLocationContent(object sender, Location _location)
         {
             // Add, modify
             var pg = new LocationContentPage();
-            var model = pg.BindingContext;
             // Send record to the dialog
             pg.Init(_location);
 

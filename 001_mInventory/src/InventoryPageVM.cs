@@ -155,12 +155,9 @@ namespace mInventory
             {
 
 
-                var sortOption = MyApp.AppP.InventoriesListSortOption;
-
-
                 // The sort choice comes from app settings; an unknown or empty value keeps the
                 // loader's own order and collection instance.
-                switch (sortOption)
+                switch (MyApp.AppP.InventoriesListSortOption)
                 {
                     case "NameASC":
                         ItemsList = new ObservableCollection<Inventory>

@@ -123,8 +123,6 @@ namespace mInventory
                 isNavbarCreated = true;
             }
 
-            var pageWidth = Application.Current.MainPage.Width;
-
             string prefix = isFirst
                 ? ""
                 : "/ ";

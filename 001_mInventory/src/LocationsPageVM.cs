@@ -267,7 +267,6 @@ namespace mInventory
         private async void toLocContFunc(Location _location)
         {
             LocationContentPage _Content =  new LocationContentPage();
-            LocationContentPageVM vm = _Content.BindingContext as LocationContentPageVM;
             
             _Content.Init(_location);
             await NavHelper.PushAsync(_Content,false);

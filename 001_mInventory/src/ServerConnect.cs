@@ -77,8 +77,7 @@ namespace mInventory
             {
                 // Flurl timeout of 20 seconds; the caller's own timer may fire first or later
                 // depending on Keys.ServerSecoundsTimeout.
-                string rr = await Url.WithTimeout(20).PostJsonAsync(obj).ReceiveString();
-                _responseJson = rr;
+                _responseJson = await Url.WithTimeout(20).PostJsonAsync(obj).ReceiveString();
                 // In debug mode the caller gets the raw reply text instead of the success token.
                 if (isDebug)
                     Result = _responseJson;
@@ -177,8 +176,7 @@ namespace mInventory
 		/// </summary>
 		public object DeserializeJString(string _json_str, string _base_class)
 		{
-			object obj = new object ();
-			obj = null;
+			object obj = null;
 
 			try {
 				if (_base_class != null) {

@@ -226,9 +226,8 @@ namespace mInventory
                     if (appVer != 0) MyApp.ProcessAppVersion(appVer);
                 }
                     
-			}catch (Exception eep)
+			}catch (Exception)
 			{
-                _ = eep;
                 DeactivateActivityIndicator();
                 await NavHelper.DisplayAlert(MyApp.GetPhraze("LoError"), MyApp.GetPhraze("LogicalErrUnkown"), MyApp.GetPhraze("Ok"));
 				return;

@@ -53,8 +53,7 @@ namespace mInventory
             { 
                 // Re-indents the raw JSON reply for display; JObject.Parse throws if the message
                 // is not a JSON object.
-                string formatted = JsonConvert.SerializeObject(JObject.Parse(message), Formatting.Indented);
-                ProcessResult = formatted; 
+                ProcessResult = JsonConvert.SerializeObject(JObject.Parse(message), Formatting.Indented);
             },
             (message) => 
             { 

@@ -31,7 +31,7 @@ namespace mInventory
             {
                 // The counter line changes each step, 0 through 9, to show live updates.
                 PopMessage = $"Status Of Operation\n" + i;
-                await Task.Delay(500);
+                await Task.Delay(delayShort);
             }
             IsBusyCritical = false;
             return true;

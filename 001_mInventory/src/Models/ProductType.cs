@@ -101,14 +101,14 @@ namespace mInventory.Models
             {
                 case ProductType.MeasuringUnit.Mass:
                     unit = (MassUnit)mass_unit;
-                    mass_to_base_conv_fact = ProductType.GetConvFactorMass((MassUnit)unit, MassUnit.KG);
+                    mass_to_base_conv_fact = ProductType.GetConvFactorMass(unit, MassUnit.KG);
                     mass_unit_equivalence = valDecimal;
                     valDecimal = Math.Truncate(mass_to_base_conv_fact.Value * valDecimal);
                     conv_mass = 1 / mass_to_base_conv_fact.Value;
                     break;
                 case ProductType.MeasuringUnit.MassAndUnit:
                     unit = (MassUnit)mass_unit;
-                    mass_to_base_conv_fact = ProductType.GetConvFactorMass((MassUnit)unit, MassUnit.KG);
+                    mass_to_base_conv_fact = ProductType.GetConvFactorMass(unit, MassUnit.KG);
                     mass_unit_equivalence = valDecimal;
                     // For MassAndUnit, the unit factor also scales the base value before
                     // truncation, and the same factor is divided out again below.
@@ -133,7 +133,7 @@ namespace mInventory.Models
             bool ok = true;
             // The maximums are read before the equivalences are overwritten below, so the checks
             // compare against the old values.
-            decimal? maxQty = this.quantity, minQty = 0M, maxMass = mass_unit_equivalence, minMass = 0M, maxVol = volume_unit_equivalence, minVol = 0M;
+            decimal? maxMass = mass_unit_equivalence, minMass = 0M, maxVol = volume_unit_equivalence, minVol = 0M;
             var valDecimal = valD2;
             MassUnit unit;
             decimal conv_mass = 1M, conv_vol = 1M;
@@ -163,7 +163,7 @@ namespace mInventory.Models
             // The truncated volume is dropped here; only conv_vol carries volume into the
             // quantity.
             valDecimal = valD1;
-            mass_to_base_conv_fact = ProductType.GetConvFactorMass((MassUnit)unit, MassUnit.KG);
+            mass_to_base_conv_fact = ProductType.GetConvFactorMass(unit, MassUnit.KG);
             mass_unit_equivalence = valDecimal;
             if (checkMode)
             {
