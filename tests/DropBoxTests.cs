@@ -24,7 +24,7 @@ namespace mInventory.Tests
             AndroidHost.RunAsync(async () =>
             {
                 var saved = run.App.Media.SaveFromStream(fileName, content, true);
-                string key = Keys.PhotoProductSuffix + productId;
+                string key = Keys.PhotoProductPrefix + productId;
                 if (run.App.GetProductImage(key) == null) await run.App.SaveProductImage(key, saved.filePath);
                 else run.App.UpdateProductImage(key, saved.filePath);
                 return saved.filePath;
@@ -88,7 +88,7 @@ namespace mInventory.Tests
                 await StorePhoto(run, 1, "Product_1_200.jpg", new byte[] { 4 });
                 await run.Tap("BackUp Images");
                 Assert.Equal(new[] { "Product_1_200.jpg", "Product_2_100.jpg" }, Remote("Garage"));
-                Assert.Null(await run.Ui(() => run.App.GetProductImage(Keys.PhotoProductSuffix + 2)));
+                Assert.Null(await run.Ui(() => run.App.GetProductImage(Keys.PhotoProductPrefix + 2)));
                 Assert.False(page.IsBusyCritical);
             }
         }
@@ -105,7 +105,7 @@ namespace mInventory.Tests
                 File.Delete(path);
 
                 await run.Tap("Restore Images");
-                string restored = await run.Ui(() => run.App.GetProductImage(Keys.PhotoProductSuffix + 3));
+                string restored = await run.Ui(() => run.App.GetProductImage(Keys.PhotoProductPrefix + 3));
                 Assert.Equal(new byte[] { 5, 6 }, File.ReadAllBytes(restored));
             }
         }
@@ -125,9 +125,9 @@ namespace mInventory.Tests
                 run.Answer("Yes");
                 await run.Tap("Delete All Images");
                 Assert.False(File.Exists(mine));
-                Assert.Null(await run.Ui(() => run.App.GetProductImage(Keys.PhotoProductSuffix + 4)));
+                Assert.Null(await run.Ui(() => run.App.GetProductImage(Keys.PhotoProductPrefix + 4)));
                 Assert.True(File.Exists(other));
-                Assert.NotNull(await run.Ui(() => run.App.GetProductImage(Keys.PhotoProductSuffix + 5)));
+                Assert.NotNull(await run.Ui(() => run.App.GetProductImage(Keys.PhotoProductPrefix + 5)));
             }
         }
     }

@@ -254,7 +254,7 @@ namespace mInventory.Tests
                 string first = Assert.Single(Directory.GetFiles(Images(run)));
                 Assert.Equal(first, await Shown(run));
                 var row = Assert.Single(Rows(run));
-                Assert.Equal((Keys.PhotoProductSuffix + bolt, first, "Shop"), (row.Name, row.Path, row.AccountName));
+                Assert.Equal((Keys.PhotoProductPrefix + bolt, first, "Shop"), (row.Name, row.Path, row.AccountName));
 
                 await Task.Delay(1000); // file names carry the time to the second
                 await Photo(run, "SourceGallery");

@@ -194,8 +194,8 @@ namespace mInventory
         public async void Duplicate_Handle_Clicked()
         {
             ResetFlags();
-            bool IsDelConf =await NavHelper.DisplayAlert(MyApp.GetPhraze("Attention"), $"Are you sure you want to duplicate this location", MyApp.GetPhraze("Yes"), MyApp.GetPhraze("Cancel"));
-            if (!IsDelConf)
+            bool IsDupConf =await NavHelper.DisplayAlert(MyApp.GetPhraze("Attention"), $"Are you sure you want to duplicate this location", MyApp.GetPhraze("Yes"), MyApp.GetPhraze("Cancel"));
+            if (!IsDupConf)
             {
                 return;
             }

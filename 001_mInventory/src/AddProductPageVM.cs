@@ -143,7 +143,7 @@ namespace mInventory
                 isPhotoAreaVisible = true;
                 // The photo key is the suffix plus the product ID. In add mode PhotoName stays
                 // unset, because the photo area is only shown when modifying.
-                PhotoName = Keys.PhotoProductSuffix + toModifyPrID.ToString();
+                PhotoName = Keys.PhotoProductPrefix + toModifyPrID.ToString();
                 string photo_query_res = MyApp.GetProductImage(PhotoName);
 
                 // If there is a photo saved, display it

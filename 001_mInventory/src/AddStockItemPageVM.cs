@@ -397,14 +397,14 @@ namespace mInventory
             {
                 if(MyApp.Products == null)
                 {
-                    var le = new ProductsLoader();
+                    var loader = new ProductsLoader();
 
-                    le.ParsedResultHandler += (object sender, EventArgs object_e) =>
+                    loader.ParsedResultHandler += (object sender, EventArgs object_e) =>
                    {
                        toProductFunc(SelectedProduct.pr_id);
 
                     };
-                    le.LoadItems(true);
+                    loader.LoadItems(true);
                     return;
                 }
                 

@@ -22,8 +22,8 @@ namespace mInventory
 
         public string ProductsPhotoViewOption
         {
-            get  { if (MyApp.Properties.ContainsKey(Keys.PhotoPhotoViewKey)) {
-                    return (string)MyApp.Properties[Keys.PhotoPhotoViewKey];
+            get  { if (MyApp.Properties.ContainsKey(Keys.ProductsPhotoViewKey)) {
+                    return (string)MyApp.Properties[Keys.ProductsPhotoViewKey];
                  }
                  else {
                      return null;
@@ -34,7 +34,7 @@ namespace mInventory
             // check stays a reliable test for "never set".
             set  {
                     if (value != null) { 
-                            MyApp.Properties[Keys.PhotoPhotoViewKey] = value; 
+                            MyApp.Properties[Keys.ProductsPhotoViewKey] = value; 
                             // Saving happens only on a non-null write; a removal stays in memory
                             // until some later save.
                             MyApp.SavePropertiesAsync(); 
@@ -42,7 +42,7 @@ namespace mInventory
                     else {
                             // Removal is not followed by a save, unlike the Phraze_ and token
                             // setters below.
-                            MyApp.Properties.Remove(Keys.PhotoPhotoViewKey);
+                            MyApp.Properties.Remove(Keys.ProductsPhotoViewKey);
                          }
                  }
         } 
@@ -71,8 +71,8 @@ namespace mInventory
         // ProductsListSortOption
         public string ProductsListSortOption
         {
-            get  { if (MyApp.Properties.ContainsKey(Keys.PhotoListSortKey)) {
-                    return (string)MyApp.Properties[Keys.PhotoListSortKey];
+            get  { if (MyApp.Properties.ContainsKey(Keys.ProductsListSortKey)) {
+                    return (string)MyApp.Properties[Keys.ProductsListSortKey];
                  }
                  else {
                      return null;
@@ -81,11 +81,11 @@ namespace mInventory
             }
             set  {
                     if (value != null) { 
-                        MyApp.Properties[Keys.PhotoListSortKey] = value; 
+                        MyApp.Properties[Keys.ProductsListSortKey] = value; 
                         MyApp.SavePropertiesAsync(); 
                     }
                     else {
-                            MyApp.Properties.Remove(Keys.PhotoListSortKey);
+                            MyApp.Properties.Remove(Keys.ProductsListSortKey);
                     }   
             }
         }

@@ -11,7 +11,7 @@ namespace mInventory
 		{
 			InitializeComponent();
 		}
-		public void Init(string reason = "", Action e = null)
+		public void Init(string reason = "", Action callback = null)
 		{
 			string title = "";  //title at the top of the page
 
@@ -45,7 +45,7 @@ namespace mInventory
 
 			//set view model
 
-			binded.Init(reason, e);
+			binded.Init(reason, callback);
 		}
 	}
 }

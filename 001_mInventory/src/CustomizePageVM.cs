@@ -71,9 +71,9 @@ namespace mInventory
         {
             Ph_CustomizeApp = MyApp.GetPhraze("PageTitleCustomize");
 
-            var _item = new List<GenericListItem>();
+            var _items = new List<GenericListItem>();
 
-            _item.Add(new GenericListItem()
+            _items.Add(new GenericListItem()
             {
                 Name = MyApp.GetPhraze("Item_CustNamesName"),
                 Details = MyApp.GetPhraze("Item_CustNamesDetails"),
@@ -81,7 +81,7 @@ namespace mInventory
             });
 
 
-            _item.Add(new GenericListItem()
+            _items.Add(new GenericListItem()
             {
                 Name = MyApp.GetPhraze("Item_AboutApp"),
                 Details = MyApp.GetPhraze("Item_CustAboutDetails"),
@@ -93,7 +93,7 @@ namespace mInventory
             // work on that account's folder. The check runs once, when the view model is built.
             if (MyApp.SelectedAccount != null)
             {
-                _item.Add(new GenericListItem()
+                _items.Add(new GenericListItem()
                 {
                     Name = "Backup/Restore",
                     Details = "Backup/Restore some data on DropBox",
@@ -102,7 +102,7 @@ namespace mInventory
             }
 
 
-            ItemsList = new ObservableCollection<GenericListItem>(_item);
+            ItemsList = new ObservableCollection<GenericListItem>(_items);
         }
 
 

@@ -32,7 +32,7 @@ namespace mInventory
 
         #region Binded Props & Properties
 
-        public bool _IsDropBoxLinked, _IsDropNotBoxLinked;
+        public bool _IsDropBoxLinked, _IsDropBoxNotLinked;
         public string _StatusMessageTitle, _StatusMessage;
 
 
@@ -108,8 +108,8 @@ namespace mInventory
 
         public bool IsDropBoxNotLinked
         {
-            get { return _IsDropNotBoxLinked; }
-            set { SetValue(ref _IsDropNotBoxLinked, value); }
+            get { return _IsDropBoxNotLinked; }
+            set { SetValue(ref _IsDropBoxNotLinked, value); }
         }
 
 
@@ -465,14 +465,14 @@ namespace mInventory
             string subFolder = MyApp.SelectedAccount.ac_name;
 
 
-            var _con1 = await NavHelper.DisplayAlert(
+            var confirmed = await NavHelper.DisplayAlert(
                 MyApp.GetPhraze("Attention"),
                 "Are you sure?",
                 MyApp.GetPhraze("Yes"),
                 MyApp.GetPhraze("Cancel"));
 
 
-            if (!_con1)
+            if (!confirmed)
             return;
 
 

@@ -59,13 +59,13 @@ namespace mInventory
 			// Sums stock, e.g. quantities 3 and 5 give "2/8" in Products_And_Stock.
 			if (inv_stock != null)
 			{
-				int temp_i = 0;
-				foreach (Stock tvo in inv_stock)
+				int totalQuantity = 0;
+				foreach (Stock stock in inv_stock)
 				{
-					temp_i += tvo.ProductQuantity;
+					totalQuantity += stock.ProductQuantity;
 				}
 
-				InventoryStockNum = temp_i;
+				InventoryStockNum = totalQuantity;
 				InventoryProductsNum = inv_stock.Length;
 
 			}

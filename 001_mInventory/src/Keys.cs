@@ -121,12 +121,12 @@ namespace mInventory
         public static int ServerSecoundsTimeout = 20;
 
         //Image Naming
-        public static string PhotoProductSuffix = "Product_";
+        public static string PhotoProductPrefix = "Product_";
         /// <summary>
         /// Keys for stored user preferences: the photo view option and the sort order of each list.
         /// </summary>
-        public static string PhotoPhotoViewKey = "ProductPhotoViewOption";
-        public static string PhotoListSortKey = "ProductListSortBy";
+        public static string ProductsPhotoViewKey = "ProductPhotoViewOption";
+        public static string ProductsListSortKey = "ProductListSortBy";
         public static string LocationsListSortKey = "LocationsListSortBy";
         public static string CombinedListSortKey = "CombinedListSortBy";
         public static string StockListSortKey = "StockListSortBy";

@@ -106,9 +106,9 @@ namespace mInventory
         {
             try
             {
-                var exist_image = connection.QueryAsync<LocalImage>("UPDATE LocalImage SET Path = ? WHERE Name = ?", newPath, key);
+                var update = connection.QueryAsync<LocalImage>("UPDATE LocalImage SET Path = ? WHERE Name = ?", newPath, key);
                 // Waits for the update, so a failed query returns false.
-                exist_image.Wait();
+                update.Wait();
             }
             catch (Exception e)
             {

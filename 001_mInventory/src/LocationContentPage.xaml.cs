@@ -140,10 +140,10 @@ namespace mInventory
 
             if (!isLast)
             {
-                var labelSub = new TapGestureRecognizer();
-                labelSub.Tapped += OnTitleTapped;
-                labelSub.NumberOfTapsRequired = 1;
-                nameLabel.GestureRecognizers.Add(labelSub);
+                var tapGesture = new TapGestureRecognizer();
+                tapGesture.Tapped += OnTitleTapped;
+                tapGesture.NumberOfTapsRequired = 1;
+                nameLabel.GestureRecognizers.Add(tapGesture);
             }
 
             _breadcrumbStackLayout.Children.Add(nameLabel);

@@ -5,7 +5,7 @@ using Xamarin.Forms;
 namespace mInventory
 {
     /// <summary>
-    /// Product id to its photo: the path stored under Keys.PhotoProductSuffix + id (as
+    /// Product id to its photo: the path stored under Keys.PhotoProductPrefix + id (as
     /// AddProductPage saves it) when that file exists, otherwise the "no_image_back" picture.
     /// </summary>
     public class PhotoViewConverter : IValueConverter
@@ -16,7 +16,7 @@ namespace mInventory
         {
             try
             {
-                string stored = MyApp.GetProductImage(Keys.PhotoProductSuffix + value);
+                string stored = MyApp.GetProductImage(Keys.PhotoProductPrefix + value);
                 if (stored != null)
                 {
                     string path = MyApp.Media.GetImageRelativePath(stored);

@@ -195,22 +195,22 @@ namespace mInventory
 
 			string _action = await NavHelper.DisplayActionSheet(MyApp.GetPhraze("ViewOptions"), MyApp.GetPhraze("Cancel"), null, _opts);
 
-			string _s = null;
+			string _viewOption = null;
 
 			if (_action == MyApp.GetPhraze("ViewByPsPhoto"))
 			{
-				_s = Keys.ListView_Photo;
+				_viewOption = Keys.ListView_Photo;
 			}
 			else if (_action == MyApp.GetPhraze("BasicView"))
 			{
-				_s = Keys.ListView_Default;
+				_viewOption = Keys.ListView_Default;
 			}
 
-			// Cancel leaves _s null, and picking the current view changes nothing, so neither
+			// Cancel leaves _viewOption null, and picking the current view changes nothing, so neither
 			// refreshes the list.
-			if (_s != MyApp.AppP.ProductsPhotoViewOption && _s != null)
+			if (_viewOption != MyApp.AppP.ProductsPhotoViewOption && _viewOption != null)
 			{
-				MyApp.AppP.ProductsPhotoViewOption = _s;
+				MyApp.AppP.ProductsPhotoViewOption = _viewOption;
 				RefreshList();
 			}
 		}

@@ -71,11 +71,11 @@ namespace mInventory
                 return;
             }
 
-            TransactionDetails dd = new TransactionDetails
+            TransactionDetails detailsPage = new TransactionDetails
             {
                 BindingContext = _item
             };
-            await NavHelper.PushAsync(dd, false);
+            await NavHelper.PushAsync(detailsPage, false);
             // Cleared after navigation so tapping the same row again raises a fresh selection.
             SelectedItem = null;
         }
@@ -91,9 +91,9 @@ namespace mInventory
                 return;
             }
 
-            bool que = await NavHelper.DisplayAlert(MyApp.GetPhraze("Attention"), MyApp.GetPhraze("TrListExportMsg"), MyApp.GetPhraze("ExpList"), MyApp.GetPhraze("Cancel"));
+            bool answer = await NavHelper.DisplayAlert(MyApp.GetPhraze("Attention"), MyApp.GetPhraze("TrListExportMsg"), MyApp.GetPhraze("ExpList"), MyApp.GetPhraze("Cancel"));
 
-            if (que)
+            if (answer)
             {
                 isExport = true;
                 LoadItemsServer();
@@ -164,20 +164,20 @@ namespace mInventory
         public async void ToSearchAction()
         {
             if (ItemsList == null) { return; }
-            SearchPage s = new SearchPage();
+            SearchPage searchPage = new SearchPage();
 
-            SearchPageVM ss = s.BindingContext as SearchPageVM;
+            SearchPageVM searchVM = searchPage.BindingContext as SearchPageVM;
             SearchParamsObject param = new SearchParamsObject
             {
                 SearchType = "Transaction",
                 ItemsList = ItemsList
             };
-            ss.Init(param);
+            searchVM.Init(param);
 
             // Subscribed per search page opened; the handler is never removed here.
-            ss.SearchResultHandler += OnSearchResult;
+            searchVM.SearchResultHandler += OnSearchResult;
 
-            await NavHelper.PushAsync(s, false);
+            await NavHelper.PushAsync(searchPage, false);
         }
 
         public async void OnSearchResult(object sender, EventArgs e)
