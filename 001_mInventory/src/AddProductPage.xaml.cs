@@ -33,7 +33,7 @@ namespace mInventory
 
             binded.Init(_product);
 
-            // A null or false flag is treated as an existing product.
+            // A false flag is treated as an existing product.
             if (_product.isNewProduct == true)
             {
                 _pageHeader.SetTitleH1(MyApp.GetPhraze("PageNewPrTitle"));

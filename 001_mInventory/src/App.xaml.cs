@@ -304,7 +304,7 @@ namespace mInventory
 
             StyleToolBarMenuBack = (Color)Resources["GrayGrade1"];  // GrayGrade1
             StyleToolBarTxtColor = (Color)Resources["GrayGrade4_2"]; //GrayGrade4_2
-            // Property initializers run before the constructor body, so this is 13.
+            // AlterResources above has already lowered this on low-resolution screens.
             StyleToolBarTxtSize = FontSize_13;
 
             if (IsUserLogin)               // User config exists and user has already logged in

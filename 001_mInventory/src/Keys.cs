@@ -11,11 +11,11 @@ namespace mInventory
     {
 
         //Default Values
-        public static string SvcSuccess = "Success";
         /// <summary>
         /// The values are compared against reply text, so they must match it exactly, including
         /// case.
         /// </summary>
+        public static string SvcSuccess = "Success";
         public static string SvcFail = "Fail";
         public static string IsUserLoginKey = "IsUserLogin";
         public static string UserNameKey = "UserName";
@@ -24,11 +24,11 @@ namespace mInventory
         public static string UserRegDateKey = "UserRegDate";
 
         //Server Action Default Values
-        public static string ServerUserRegisterKey = "Register";
         /// <summary>
         /// Action names go into the Action field of a request, as the loaders do. They must match
         /// the server's names exactly, including their mixed styles with and without underscores.
         /// </summary>
+        public static string ServerUserRegisterKey = "Register";
         public static string ServerUserLoginKey = "Login";
         public static string ServerUserPassResetKey = "PassReset";
         public static string ServerUserResendVerifKey = "ResendVerif";
@@ -90,10 +90,10 @@ namespace mInventory
 
 
         //App Limits
-        public static int MaxLength_UserName = 18;
         /// <summary>
         /// Maximum character counts for user input fields.
         /// </summary>
+        public static int MaxLength_UserName = 18;
         public static int MaxLength_Email = 40;
         public static int MaxLength_Password = 30;
 
@@ -133,11 +133,11 @@ namespace mInventory
         public static string InventoriesListSortKey = "InventoriesListSortBy";
 
         //List View
-        public static string ListView_Photo = "Photo";
         /// <summary>
         /// Values of the photo view option. ListItemTemplateSelector uses the photo template only
         /// for ListView_Photo; any other value gets the icon template.
         /// </summary>
+        public static string ListView_Photo = "Photo";
         public static string ListView_Default = "Default";
 
         //File Manager Dirs
@@ -149,10 +149,10 @@ namespace mInventory
         public static string iOS_ImagesDir_SubFolder = "ItemsImages";
 
         //Page Margins
-        public static Thickness AndroidPageMargin = new Thickness(0, 0, 0, 0);
         /// <summary>
         /// iOS pages get a top inset of 20 and search pages 10; Android pages get none.
         /// </summary>
+        public static Thickness AndroidPageMargin = new Thickness(0, 0, 0, 0);
         public static Thickness iOSPageMargin = new Thickness(0, 20, 0, 0);
         public static Thickness iOSSearchPageMargin = new Thickness(0, 10, 0, 0);
 

@@ -8,8 +8,6 @@ namespace mInventory
     {
         public TestConnection()
         {
-            // Sets no BindingContext, so the ProcessResult and Try command bindings stay empty
-            // until one is assigned.
             InitializeComponent();
         }
     }

@@ -6,8 +6,8 @@ namespace mInventory {
             InitializeComponent();
             Init();
 
-            // BindingContext is only set by unshown Init(), so this cast must follow Init(); the
-            // footer handlers and LoadData() rely on it.
+            // BindingContext is set by BasePage's constructor; the footer handlers and LoadData()
+            // rely on it.
             var binded = BindingContext as TransactionsPageVM;
 
             _pageFooter.SetBackButton(() => {
